@@ -1,0 +1,15 @@
+using System.ServiceModel;
+using System.Security.Principal;
+using System.ServiceModel.Description;
+using Forward.NetExam.Common;
+
+namespace NetExamService
+{
+  /// <summary>
+  /// Holder for the shared image access service, which must be assigned before use.
+  /// </summary>
+  public static class ImageAccessServiceManager
+  {
+    public static IImageAccessService ImageAccessService { get; set; }
+  }
+}

@@ -1,0 +1,96 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Windows.Data;
+using System.Windows.Documents;
+using System.Windows.Markup;
+using NetExam.FlowDocExtension;
+using System.Windows.Controls;
+using System.Threading.Tasks;
+using NetExamClient.Service;
+using NetExam.DocFlowExtensions;
+
+namespace NetExamClient
+{
+    public class StringToFlowDocumentConverter: IValueConverter
+    {
+        #region IValueConverter implementation
+
+        public object Convert(object value, Type targetType, object parameter, System.Globalization.CultureInfo culture)
+        {
+            string strValue = value as string;
+            if (strValue != null)
+            {
+                try
+                {
+                    FlowDocument document = XamlReader.Parse(strValue) as FlowDocument;
+
+                    for (int p = 0; p < document.Blocks.Count; p++)
+                    {
+                        var c = document.Blocks.ElementAt(p);
+
+                        if (c is Paragraph)
+                        {
+                            var cd = c as Paragraph;
+	                        for (var i = 0; i < cd.Inlines.Count; i++)
+	                        {
+		                        var item = cd.Inlines.ElementAt(i);
+		                        if (item is ImageGuid)
+		                        {
+			                        ReplaceInline(cd.Inlines, item as ImageGuid);		                        }
+	                        }
+                        }
+                    }
+
+                    return document;
+                }
+                catch (Exception)
+                {
+                    try
+                    {
+                        return App.Current.Resources["errorFlowDocument"] as FlowDocument;
+                    }
+                    catch (Exception)
+                    {
+                        MsgWindow.Show("Не удалось отобразить документ", "", MsgWindowType.Informaton);
+                        return null;
+                    }                    
+                }
+                
+            }
+            else
+            {
+                return null;
+            }
+        }
+
+        private void ReplaceInline(InlineCollection coll, ImageGuid ig)
+        {
+            Guid id = ig.Guid;
+            
+            TaskScheduler uiThread = TaskScheduler.FromCurrentSynchronizationContext();
+
+            Task<byte[]>.Factory.StartNew(() => SrvClient.LoadImage(id))
+                .ContinueWith(r =>
+                {
+                    Image i = new Image();
+                    i.Width = ig.Width;
+                    i.Height = ig.Height;
+                    i.Source = Utils.ByteArrayToBitmapSource(r.Result);
+                    coll.InsertAfter(ig, new InlineUIContainer(i));
+                    coll.Remove(ig);
+
+                }, uiThread);
+
+
+            
+        }
+
+        public object ConvertBack(object value, Type targetType, object parameter, System.Globalization.CultureInfo culture)
+        {
+            return null;
+        }
+
+        #endregion
+    }
+}

@@ -1,0 +1,8 @@
+namespace ZalteRia
+{
+    public enum ETestProcedures
+    {
+        p_old,
+        p_internal_exam_old,
+    }
+}
