@@ -192,5 +192,39 @@ namespace Forward.Toolkit.Extensions
             // while it is being enumerated.
             collection.RemoveAll(collection.Where(predicate).ToList());
         }
+
+        /// <summary>Runs the action on each item in order.</summary>
+        public static void ForEach<T>(this IEnumerable<T> source, System.Action<T> action)
+        {
+            foreach (var item in source)
+            {
+                action(item);
+            }
+        }
+
+        /// <summary>Runs the action on each item at once and returns the items, so calls chain.</summary>
+        public static IEnumerable<T> ForEachFluent<T>(this IEnumerable<T> source, System.Action<T> action)
+        {
+            var items = source.ToList();
+            items.ForEach(action);
+            return items;
+        }
+
+        public static ObservableCollection<T> ToObservableCollection<T>(this IEnumerable<T> source)
+        {
+            return new ObservableCollection<T>(source);
+        }
+
+        /// <summary>Adds the item unless the collection already holds an equal one.</summary>
+        public static bool AddIfUnique<T>(this ICollection<T> collection, T item)
+        {
+            if (collection.Contains(item))
+            {
+                return false;
+            }
+
+            collection.Add(item);
+            return true;
+        }
     }
 }

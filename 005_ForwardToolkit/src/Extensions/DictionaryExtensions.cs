@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using System.Diagnostics;
 using System.Linq;
+using System.Collections.ObjectModel;
 using Forward.Toolkit.Collections;
 
 namespace Forward.Toolkit.Extensions

@@ -1,6 +1,7 @@
 using System;
 using System.ComponentModel;
 using System.Linq;
+using System.Reflection;
 using Forward.Toolkit.Localization;
 
 namespace Forward.Toolkit.Extensions

@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 
-namespace Forward.Toolkit.WPF.Localization;
+namespace Forward.Toolkit.Localization;
 
 public interface ILocalizationProvider
 {
