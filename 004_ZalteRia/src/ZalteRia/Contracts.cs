@@ -1,6 +1,6 @@
 using System;
 using System.Collections.Generic;
-using Forward.Toolkit.Annotations;
+using JetBrains.Annotations;
 using System.Runtime.Serialization;
 
 namespace ZalteRia

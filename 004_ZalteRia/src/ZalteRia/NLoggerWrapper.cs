@@ -41,5 +41,15 @@ namespace ZalteRia
         {
             _logger.Error(ex);
         }
+
+        public static void Info(string message)
+        {
+            _logger.Info(message);
+        }
+
+        public static void Exception(string message, Exception ex)
+        {
+            _logger.Error(ex, message);
+        }
     }
 }

@@ -6,7 +6,7 @@ namespace ZalteRia
     /// </summary>
     public enum ProductEdition
     {
-        Main, Dopog, Excavator, Crane, Tractor, Agricultural, BridgeCrane, Slinger
+        Main, Dopog, Excavator, Crane, Tractor, Agricultural, BridgeCrane, Slinger, Drive, Business, Aviatest, DrivingPromo
     }
 
 }

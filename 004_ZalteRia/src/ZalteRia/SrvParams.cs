@@ -44,6 +44,7 @@ namespace ZalteRia
             }
         }
 
+#if GZIP_MESSAGE_ENCODER // needs a GZip message encoder that is not in the code; nothing calls it
         static Binding CreateGZipBinding(Binding result)
         {
             var gzipMessageBindingElement = new GZipMessageEncodingBindingElement();
@@ -67,5 +68,6 @@ namespace ZalteRia
 
             return customBinding;
         }
+#endif
     }
 }

@@ -18,16 +18,16 @@ namespace ZalteRia
         /// Key1 = ETestType
         /// Key2 = Bool Метoдика ИМО - Да - true, нет - false
         /// </summary>
-        public static Dictionary<System.Tuple<ETestTypes, bool>, ETestProcedures> TestTypeAndMethodicToTestProcedureDictionary = new Dictionary<System.Tuple<ETestTypes, bool>, ETestProcedures>
+        public static Dictionary<System.Tuple<ETestTypes, bool>, Legacy.ETestProcedures> TestTypeAndMethodicToTestProcedureDictionary = new Dictionary<System.Tuple<ETestTypes, bool>, Legacy.ETestProcedures>
                                                                                                                                     {
-                                                                                                                                        {new System.Tuple<ETestTypes, bool>(ETestTypes.t_methods, true), ETestProcedures.p_new},
-                                                                                                                                        {new System.Tuple<ETestTypes, bool>(ETestTypes.t_methods, false), ETestProcedures.p_old},
-                                                                                                                                        {new System.Tuple<ETestTypes, bool>(ETestTypes.t_themes, true), ETestProcedures.p_themes},
-                                                                                                                                        {new System.Tuple<ETestTypes, bool>(ETestTypes.t_themes, false), ETestProcedures.p_themes},
-                                                                                                                                        {new System.Tuple<ETestTypes, bool>(ETestTypes.t_custom, true), ETestProcedures.p_custom},
-                                                                                                                                        {new System.Tuple<ETestTypes, bool>(ETestTypes.t_custom, false), ETestProcedures.p_custom},
-                                                                                                                                        {new System.Tuple<ETestTypes, bool>(ETestTypes.t_inner_exam, true), ETestProcedures.p_internal_exam_new},
-                                                                                                                                        {new System.Tuple<ETestTypes, bool>(ETestTypes.t_inner_exam, false), ETestProcedures.p_internal_exam_old}
+                                                                                                                                        {new System.Tuple<ETestTypes, bool>(ETestTypes.t_methods, true), Legacy.ETestProcedures.p_new},
+                                                                                                                                        {new System.Tuple<ETestTypes, bool>(ETestTypes.t_methods, false), Legacy.ETestProcedures.p_old},
+                                                                                                                                        {new System.Tuple<ETestTypes, bool>(ETestTypes.t_themes, true), Legacy.ETestProcedures.p_themes},
+                                                                                                                                        {new System.Tuple<ETestTypes, bool>(ETestTypes.t_themes, false), Legacy.ETestProcedures.p_themes},
+                                                                                                                                        {new System.Tuple<ETestTypes, bool>(ETestTypes.t_custom, true), Legacy.ETestProcedures.p_custom},
+                                                                                                                                        {new System.Tuple<ETestTypes, bool>(ETestTypes.t_custom, false), Legacy.ETestProcedures.p_custom},
+                                                                                                                                        {new System.Tuple<ETestTypes, bool>(ETestTypes.t_inner_exam, true), Legacy.ETestProcedures.p_internal_exam_new},
+                                                                                                                                        {new System.Tuple<ETestTypes, bool>(ETestTypes.t_inner_exam, false), Legacy.ETestProcedures.p_internal_exam_old}
                                                                                                                                     };
 
         /// <summary>
@@ -35,15 +35,15 @@ namespace ZalteRia
         /// t_custom. So a round trip through both maps turns p_dopog into p_custom, because the IMO
         /// flag is lost. A new procedure needs an entry here, or the reverse lookup throws.
         /// </summary>
-        public static Dictionary<ETestProcedures, ETestTypes> TestProcedureToTestTypeDictionary = new Dictionary<ETestProcedures, ETestTypes>
+        public static Dictionary<Legacy.ETestProcedures, ETestTypes> TestProcedureToTestTypeDictionary = new Dictionary<Legacy.ETestProcedures, ETestTypes>
                                                                                                     {
-                                                                                                        {ETestProcedures.p_custom, ETestTypes.t_custom},
-                                                                                                        {ETestProcedures.p_dopog, ETestTypes.t_custom},
-                                                                                                        {ETestProcedures.p_internal_exam_new, ETestTypes.t_inner_exam},
-                                                                                                        {ETestProcedures.p_internal_exam_old, ETestTypes.t_inner_exam},
-                                                                                                        {ETestProcedures.p_new, ETestTypes.t_methods},
-                                                                                                        {ETestProcedures.p_old, ETestTypes.t_methods},
-                                                                                                        {ETestProcedures.p_themes, ETestTypes.t_themes}
+                                                                                                        {Legacy.ETestProcedures.p_custom, ETestTypes.t_custom},
+                                                                                                        {Legacy.ETestProcedures.p_dopog, ETestTypes.t_custom},
+                                                                                                        {Legacy.ETestProcedures.p_internal_exam_new, ETestTypes.t_inner_exam},
+                                                                                                        {Legacy.ETestProcedures.p_internal_exam_old, ETestTypes.t_inner_exam},
+                                                                                                        {Legacy.ETestProcedures.p_new, ETestTypes.t_methods},
+                                                                                                        {Legacy.ETestProcedures.p_old, ETestTypes.t_methods},
+                                                                                                        {Legacy.ETestProcedures.p_themes, ETestTypes.t_themes}
                                                                                                     };
     }
 }

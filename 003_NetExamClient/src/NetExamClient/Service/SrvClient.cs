@@ -41,7 +41,7 @@ namespace NetExamClient.Service
 
 		private static String AddressString
 		{
-			get { return $"net.tcp://{ServiceSettings.Current.ServerName}:{ServiceSettings.Current.Port}/{SrvParams.SrvName}"; }
+			get { return $"net.tcp://{ServiceSettings.Current.ServerName}:{ServiceSettings.Current.Port}/{SrvParams.SRV_NAME}"; }
 		}
 
 		/// <summary>

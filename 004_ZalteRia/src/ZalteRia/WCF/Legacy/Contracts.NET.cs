@@ -125,7 +125,7 @@ namespace ZalteRia.WCF.Legacy
             // All answers must belong to one question, taken from the first answer. An empty
             // sequence, an unknown question ID or an unknown answer Num throws
             // InvalidOperationException.
-            var q = Questions.First(a => a.ID == answers.First().QuestionID);
+            var q = Questions.First(a => a.ID == answers.First().QuestionId);
 
             foreach (var answer in answers)
             {
