@@ -2,6 +2,7 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
 using Microsoft.Win32;
+using ZalteRia;
 
 namespace Forward.Toolkit.WPF.Controls
 {
