@@ -1,5 +1,7 @@
 using Forward.Toolkit.WPF.Localization;
 using ZalteRia;
+using Forward.Toolkit.Localization;
+using ETestProcedures = ZalteRia.Legacy.ETestProcedures;
 
 namespace Forward.NetExam.Common.Converters {
     /// <summary>
