@@ -11,6 +11,7 @@ using Forward.Toolkit.Patterns;
 using ZalteRia;
 using ZalteRia.WCF;
 using ZalteRia.WCF.Events;
+using TicketContract = ZalteRia.WCF.TicketContract;
 
 using static ZalteRia.NLoggerWrapper;
 
@@ -511,7 +512,7 @@ namespace NetExamService
     internal void NewTicketRequest()
     {
       Log("NetExamClient[{0}].NewTicketRequest()", m_id);
-      // Throws if TicketRequest is null, unless InvokeSafe checks for it.
+      // InvokeSafe skips a null TicketRequest.
       TicketRequest.InvokeSafe();
     }
 
