@@ -12,7 +12,7 @@ namespace NetExamClient
         public DefaultPage()
         {
             InitializeComponent();
-            BtnQuit.Content = NetExamClient.Language.Instance.Get("DefaultPage.Quit", "Выход из программы");
+            BtnQuit.Content = Forward.NetExam.Shared.Language.Instance.Get("DefaultPage.Quit", "Выход из программы");
         }
 
         public string MessageText

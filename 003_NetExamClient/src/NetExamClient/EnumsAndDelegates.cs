@@ -12,7 +12,7 @@ namespace NetExamClient
 
     public enum LessonQuestionPreviewMode
     {
-        Testing, Preview
+        Testing, Preview, Detailed
     }
 
     public enum MsgWindowType

@@ -4,9 +4,7 @@ using System.Windows.Media.Imaging;
 using System.Windows;
 using System.Windows.Controls;
 using System.IO;
-using Forward.NetExam.Shared.Model;
 using System.Windows.Markup;
-using Forward.NetExam.Shared.Local;
 using NetExam.DocFlowExtensions;
 using System.Windows.Controls.Primitives;
 

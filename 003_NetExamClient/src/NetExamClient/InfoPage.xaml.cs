@@ -16,8 +16,8 @@ namespace NetExamClient
         public InfoPage()
         {
             InitializeComponent();
-            txPicture.Text = NetExamClient.Language.Instance.Get("InfoPage.Picture", "Обучающая картинка");
-            BtnStart.Content = NetExamClient.Language.Instance.Get("InfoPage.Start", "Начать тестирование");
+            txPicture.Text = Forward.NetExam.Shared.Language.Instance.Get("InfoPage.Picture", "Обучающая картинка");
+            BtnStart.Content = Forward.NetExam.Shared.Language.Instance.Get("InfoPage.Start", "Начать тестирование");
 
             SrvClient.LoadTicket();
             string[] procedureNames = new string[] { "Old", "New", "DOPOG", "Excavator", "Crane", "DOPOG_cistern" };

@@ -35,12 +35,12 @@ namespace NetExamClient
 
             // Undefined maps to an empty string so the caption stays blank rather than throwing.
             this.LessonKindUIstrings.Add(LessonKind.Undefined, string.Empty);
-            this.LessonKindUIstrings.Add(LessonKind.Test, NetExamClient.Language.Instance.Get("ItIsYou.LessonKindTest", "Тест"));
-            this.LessonKindUIstrings.Add(LessonKind.Theory, NetExamClient.Language.Instance.Get("ItIsYou.LessonKindTheory", "Теоретический материал"));
+            this.LessonKindUIstrings.Add(LessonKind.Test, Forward.NetExam.Shared.Language.Instance.Get("ItIsYou.LessonKindTest", "Тест"));
+            this.LessonKindUIstrings.Add(LessonKind.Theory, Forward.NetExam.Shared.Language.Instance.Get("ItIsYou.LessonKindTheory", "Теоретический материал"));
 
-            txCategoryTS.Text = NetExamClient.Language.Instance.Get("ItIsYou.CategoryTS", "Категория ТС: ");
-            BtnOk.Content = NetExamClient.Language.Instance.Get("ItIsYou.Ok", "Подтвердить данные");
-            BtnCancel.Content = NetExamClient.Language.Instance.Get("ItIsYou.Cancel", "Отмена");
+            txCategoryTS.Text = Forward.NetExam.Shared.Language.Instance.Get("ItIsYou.CategoryTS", "Категория ТС: ");
+            BtnOk.Content = Forward.NetExam.Shared.Language.Instance.Get("ItIsYou.Ok", "Подтвердить данные");
+            BtnCancel.Content = Forward.NetExam.Shared.Language.Instance.Get("ItIsYou.Cancel", "Отмена");
 
             // Binding reads LessonKindCaption from this DataContext; a null client yields an empty
             // caption.
@@ -52,19 +52,19 @@ namespace NetExamClient
 
             // Dangerous-goods procedures replace the vehicle-category label with a fixed caption
             // and hide the category value.
-            if (clientInfo != null && (clientInfo.TestProcedure == TestProcedure.DOPOG_MAIN || clientInfo.TestProcedure == TestProcedure.DOPOG_CISTERN))
+            if (clientInfo != null && (clientInfo.TestProcedure == TestProcedure.p_dopog || clientInfo.TestProcedure == TestProcedure.p_dopog_cistern))
             {
-                this.txCategoryTS.Text = NetExamClient.Language.Instance.Get("ItIsYou.DOPOG_MAIN", "Опасные грузы");
+                this.txCategoryTS.Text = Forward.NetExam.Shared.Language.Instance.Get("ItIsYou.DOPOG_MAIN", "Опасные грузы");
                 this.tbCategoryTS.Visibility = Visibility.Collapsed;
-                if (clientInfo.TestProcedure == TestProcedure.DOPOG_MAIN)
+                if (clientInfo.TestProcedure == TestProcedure.p_dopog)
                 {
                     // This overrides LessonKindText directly, so for these procedures the text
                     // does not come from LessonKindCaption.
-                    this.LessonKindText.Text = NetExamClient.Language.Instance.Get("ItIsYou.DOPOG", "Комплект «Базовый курс»");
+                    this.LessonKindText.Text = Forward.NetExam.Shared.Language.Instance.Get("ItIsYou.DOPOG", "Комплект «Базовый курс»");
                 }
-                else if (clientInfo.TestProcedure == TestProcedure.DOPOG_CISTERN)
+                else if (clientInfo.TestProcedure == TestProcedure.p_dopog_cistern)
                 {
-                    this.LessonKindText.Text = NetExamClient.Language.Instance.Get("ItIsYou.DOPOG_CISTERN", "Комплект «Спец. курс по перевозке грузов в цистернах»");
+                    this.LessonKindText.Text = Forward.NetExam.Shared.Language.Instance.Get("ItIsYou.DOPOG_CISTERN", "Комплект «Спец. курс по перевозке грузов в цистернах»");
                 }
             }
         }
@@ -114,7 +114,7 @@ namespace NetExamClient
             {
                 // Called before the lesson-specific start. A lesson kind other than Test or Theory
                 // gets this preparation but no lesson start.
-                MainWindow.Current.GetPreparedToLesson(keepmaximezed: false);
+                MainWindow.Current.GetPreparedToLesson(executeInfo: false);
 
                 switch (Service.SrvClient.ClientInfo.LessonKind)
                 {

@@ -63,14 +63,14 @@ namespace NetExamClient
             // opened.
             if (LoadQuestionType != LoadQuestionType.ViewErrors)
             {
-                if (Service.SrvClient.ClientInfo.LessonKind == NetExamSrvClient.LessonKind.TestMode)
+                if (Service.SrvClient.ClientInfo.LessonKind == NetExamSrvClient.LessonKind.Test)
                 {
                     // The server must acknowledge that the question is being viewed. If it
                     // refuses, the preview is not shown and IsQuestionPreviewShown stays false.
                     if (!Service.SrvClient.SetViewQuestion(QuestionsView.SelectedItem as NetExamSrvClient.QuestionContract, true)) return;
                 }
 
-                if (Service.SrvClient.ClientInfo.LessonKind == NetExamSrvClient.LessonKind.TheoryMode)
+                if (Service.SrvClient.ClientInfo.LessonKind == NetExamSrvClient.LessonKind.Theory)
                 {
                     if (!Service.SrvClient.SetViewArticle(QuestionsView.SelectedItem as NetExamSrvClient.TheoryArticleContract, true)) return;
                 }
@@ -78,13 +78,13 @@ namespace NetExamClient
 
             //Устанавливаем нужное инфо-сообщение
             if (LoadQuestionType == LoadQuestionType.ViewErrors)
-                MainWindow.Current.tbInfo.Text = NetExamClient.Language.Instance.Get("LessonPage.ViewErrors", "Выбранный Вами вариант ответа отмечен галочкой. Правильный ответ выделен зеленым цветом, неправильный - красным. В правой части окна находится подробный комментарий к вопросу.");
-            else if (Service.SrvClient.ClientInfo.LessonKind == NetExamSrvClient.LessonKind.TheoryMode)
-                MainWindow.Current.tbInfo.Text = NetExamClient.Language.Instance.Get("MainWindow.NewMaterialInstruction", "По окончанию изучения теории нажмите кнопку \"Новый материал\", чтобы уведомить преподавателя и запросить следующую статью.");
-            else MainWindow.Current.tbInfo.Text = NetExamClient.Language.Instance.Get("LessonPage.Ticket", "Выберите ответ, кликнув на нем левой кнопкой мыши, либо нажав соответствующую цифру на клавиатуре. Подтвердите ответ повторным нажатием, либо нажмите на кнопку «Принять ответ».");
+                MainWindow.Current.tbInfo.Text = Forward.NetExam.Shared.Language.Instance.Get("LessonPage.ViewErrors", "Выбранный Вами вариант ответа отмечен галочкой. Правильный ответ выделен зеленым цветом, неправильный - красным. В правой части окна находится подробный комментарий к вопросу.");
+            else if (Service.SrvClient.ClientInfo.LessonKind == NetExamSrvClient.LessonKind.Theory)
+                MainWindow.Current.tbInfo.Text = Forward.NetExam.Shared.Language.Instance.Get("MainWindow.NewMaterialInstruction", "По окончанию изучения теории нажмите кнопку \"Новый материал\", чтобы уведомить преподавателя и запросить следующую статью.");
+            else MainWindow.Current.tbInfo.Text = Forward.NetExam.Shared.Language.Instance.Get("LessonPage.Ticket", "Выберите ответ, кликнув на нем левой кнопкой мыши, либо нажав соответствующую цифру на клавиатуре. Подтвердите ответ повторным нажатием, либо нажмите на кнопку «Принять ответ».");
 
             //Если это билет с тестами или теория с тестами - показываем соответсвующий элемент управления.
-            if (Service.SrvClient.ClientInfo.LessonKind == NetExamSrvClient.LessonKind.TestMode)
+            if (Service.SrvClient.ClientInfo.LessonKind == NetExamSrvClient.LessonKind.Test)
             {
                 NetExamSrvClient.QuestionContract contract = QuestionsView.SelectedItem as NetExamSrvClient.QuestionContract;
                 questionPreview.DataContext = contract;
@@ -95,7 +95,7 @@ namespace NetExamClient
                 questionPreview.lbAnswers.Focus();
             }
 
-            if (Service.SrvClient.ClientInfo.LessonKind == NetExamSrvClient.LessonKind.TheoryMode)
+            if (Service.SrvClient.ClientInfo.LessonKind == NetExamSrvClient.LessonKind.Theory)
             {
                 theoryPerview.Activate(QuestionsView.SelectedItem as NetExamSrvClient.TheoryArticleContract, Service.SrvClient.Chapter.TheoryKind);
                 theoryPerview.DataContext = QuestionsView.SelectedItem;
@@ -118,7 +118,7 @@ namespace NetExamClient
             if (Service.SrvClient.ClientInfo == null) return;
             if (LoadQuestionType != LoadQuestionType.ViewErrors)
             {
-                if (Service.SrvClient.ClientInfo.LessonKind == NetExamSrvClient.LessonKind.TestMode)
+                if (Service.SrvClient.ClientInfo.LessonKind == NetExamSrvClient.LessonKind.Test)
                 {
                     NetExamSrvClient.QuestionContract contract = QuestionsView.SelectedItem as NetExamSrvClient.QuestionContract;
                     if (contract != null)
@@ -131,7 +131,7 @@ namespace NetExamClient
                         if (!Service.SrvClient.SetViewQuestion(contract, false)) return;
                     }
                 }
-                if (Service.SrvClient.ClientInfo.LessonKind == NetExamSrvClient.LessonKind.TheoryMode)
+                if (Service.SrvClient.ClientInfo.LessonKind == NetExamSrvClient.LessonKind.Theory)
                 {
                     NetExamSrvClient.TheoryArticleContract contract = QuestionsView.SelectedItem as NetExamSrvClient.TheoryArticleContract;
                     if (contract != null)
@@ -144,13 +144,13 @@ namespace NetExamClient
                 QuestionsView.SelectedIndex = -1;
             }
 
-            if (Service.SrvClient.ClientInfo.LessonKind == NetExamSrvClient.LessonKind.TheoryMode)
-                MainWindow.Current.tbInfo.Text = NetExamClient.Language.Instance.Get("MainWindow.NewMaterialInstruction", "По окончанию изучения теории нажмите кнопку \"Новый материал\", чтобы уведомить преподавателя и запросить следующую статью.");
-            else MainWindow.Current.tbInfo.Text = NetExamClient.Language.Instance.Get("LessonPage.Select", "Выберите интересующий вас вопрос, нажав на его изображение.");
+            if (Service.SrvClient.ClientInfo.LessonKind == NetExamSrvClient.LessonKind.Theory)
+                MainWindow.Current.tbInfo.Text = Forward.NetExam.Shared.Language.Instance.Get("MainWindow.NewMaterialInstruction", "По окончанию изучения теории нажмите кнопку \"Новый материал\", чтобы уведомить преподавателя и запросить следующую статью.");
+            else MainWindow.Current.tbInfo.Text = Forward.NetExam.Shared.Language.Instance.Get("LessonPage.Select", "Выберите интересующий вас вопрос, нажав на его изображение.");
 
 
             //Если это билет с тестами или теория с тестами - скрываем соответсвующие элементы управления.
-            if (Service.SrvClient.ClientInfo.LessonKind == NetExamSrvClient.LessonKind.TestMode)
+            if (Service.SrvClient.ClientInfo.LessonKind == NetExamSrvClient.LessonKind.Test)
             {
                 questionPreview.Visibility = Visibility.Collapsed;
                 // In review mode the DataContext is kept and only the selection is cleared, since
@@ -160,7 +160,7 @@ namespace NetExamClient
                 else QuestionsView.SelectedIndex = -1;
             }
 
-            if (Service.SrvClient.ClientInfo.LessonKind == NetExamSrvClient.LessonKind.TheoryMode)
+            if (Service.SrvClient.ClientInfo.LessonKind == NetExamSrvClient.LessonKind.Theory)
             {
                 theoryPerview.Visibility = Visibility.Collapsed;
                 if (LoadQuestionType != LoadQuestionType.ViewErrors)
@@ -229,7 +229,7 @@ namespace NetExamClient
                     MainViewModel.Current.QuestionCount = Service.SrvClient.Ticket.Questions.Count;
 
                     //Если связь с сервером нормальная - включаем секундомер.
-                    if (!Service.SrvClient.SetClientStatus(NetExamSrvClient.ClientTestiongStatus.Testing)) return;
+                    if (!Service.SrvClient.SetClientStatus(NetExamSrvClient.ClientTestiongStatus.ProcessingTicket)) return;
                     if (TimeOut == TimeSpan.Zero)
                         timer.Enabled = false;
                     else
@@ -250,7 +250,7 @@ namespace NetExamClient
                     // The active blocks are sent before the Retest status, and if either call
                     // fails the method returns with the timer still disabled.
                     if (!Service.SrvClient.SendActiveBlocks()) return;
-                    if (!Service.SrvClient.SetClientStatus(NetExamSrvClient.ClientTestiongStatus.Retest)) return;
+                    if (!Service.SrvClient.SetClientStatus(NetExamSrvClient.ClientTestiongStatus.ProcessingTicketBonus)) return;
                     timer.Enabled = true;
                     break;
 
@@ -280,7 +280,7 @@ namespace NetExamClient
                     QuestionsView.ItemsSource = Service.SrvClient.Chapter.Articles;
                     questionPreview.LessonQuestionPreviewMode = LessonQuestionPreviewMode.Preview;
                     MainViewModel.Current.QuestionCount = Service.SrvClient.Chapter.Articles.Count;
-                    if (!Service.SrvClient.SetClientStatus(NetExamSrvClient.ClientTestiongStatus.Content)) return;
+                    if (!Service.SrvClient.SetClientStatus(NetExamSrvClient.ClientTestiongStatus.ReadTheoryArticles)) return;
                     timer.Enabled = false;
                     break;
 
@@ -352,8 +352,8 @@ namespace NetExamClient
 
             //Если произошла recoverable ошибка - нужно корректно обработать ее в этом методе, иначе тест могут не засчитать.
             if (Service.SrvClient.ClientInfo == null ||
-                (Service.SrvClient.Ticket == null && Service.SrvClient.ClientInfo.LessonKind == NetExamSrvClient.LessonKind.TestMode) ||
-                (Service.SrvClient.Chapter == null && Service.SrvClient.ClientInfo.LessonKind == NetExamSrvClient.LessonKind.TheoryMode) ||
+                (Service.SrvClient.Ticket == null && Service.SrvClient.ClientInfo.LessonKind == NetExamSrvClient.LessonKind.Test) ||
+                (Service.SrvClient.Chapter == null && Service.SrvClient.ClientInfo.LessonKind == NetExamSrvClient.LessonKind.Theory) ||
                 !Service.SrvClient.ValidateConnection())
                 return;
 
@@ -373,23 +373,23 @@ namespace NetExamClient
             // end-of-lesson branch.
             bool isEnd = true;
             //Запрашиваем состояние теста. Если был workaroud - обнуляем результаты тестов и заставляем пройти заново (настройка претестирования).
-            if (Service.SrvClient.ClientInfo.LessonKind == NetExamSrvClient.LessonKind.TestMode)
+            if (Service.SrvClient.ClientInfo.LessonKind == NetExamSrvClient.LessonKind.Test)
                 isEnd = LessonUtility.IsEnd();
             
-            if (Service.SrvClient.ClientInfo.LessonKind == NetExamSrvClient.LessonKind.TheoryMode)
+            if (Service.SrvClient.ClientInfo.LessonKind == NetExamSrvClient.LessonKind.Theory)
                 isEnd = IsEnd;
 
             if (isEnd)
             {
                 Abort();
-                if (Service.SrvClient.ClientInfo.LessonKind == NetExamSrvClient.LessonKind.TestMode)
+                if (Service.SrvClient.ClientInfo.LessonKind == NetExamSrvClient.LessonKind.Test)
                 {
                     if (LessonUtility.IsCorrect())
                         MainWindow.Current.ExecuteResult(ResultPageType.AnswersCorrect);
                     else MainWindow.Current.ExecuteResult(ResultPageType.AnswerErrors);
                 }
 
-                if (Service.SrvClient.ClientInfo.LessonKind == NetExamSrvClient.LessonKind.TheoryMode)
+                if (Service.SrvClient.ClientInfo.LessonKind == NetExamSrvClient.LessonKind.Theory)
                 {
                     MainWindow.Current.ExecuteResult(ResultPageType.TheoryCompleted);
                 }
@@ -398,9 +398,9 @@ namespace NetExamClient
             {
                 //Не сдал для перехода в следующий Урок или не сдал в срок
                 bool isWorkAroud = false;
-                if (Service.SrvClient.ClientInfo.LessonKind == NetExamSrvClient.LessonKind.TestMode)
+                if (Service.SrvClient.ClientInfo.LessonKind == NetExamSrvClient.LessonKind.Test)
                     isWorkAroud = LessonUtility.CanNext();
-                if (Service.SrvClient.ClientInfo.LessonKind == NetExamSrvClient.LessonKind.TheoryMode)
+                if (Service.SrvClient.ClientInfo.LessonKind == NetExamSrvClient.LessonKind.Theory)
                     isWorkAroud = true;
 
                 if (!isWorkAroud)
@@ -410,7 +410,7 @@ namespace NetExamClient
                 }
                 else
                 {
-                    if (Service.SrvClient.ClientInfo.LessonKind != NetExamSrvClient.LessonKind.TheoryMode)
+                    if (Service.SrvClient.ClientInfo.LessonKind != NetExamSrvClient.LessonKind.Theory)
                     {
                         // Within this branch the time-out result is given only when a limit was
                         // set and the countdown has reached exactly zero.
@@ -443,7 +443,7 @@ namespace NetExamClient
             {
                 //Обновляем заголовок, если перешли на новую статью. Снять свойство у элмента данных запрещено - будет вызвано событие SelectionChanged. вместо этого при нажатии на кнопку
                 //возврата мы обнуляем индекс выбранного элемента (смотри метод QuestionPreviewHide())
-                if (Service.SrvClient.ClientInfo.LessonKind == NetExamSrvClient.LessonKind.TheoryMode)
+                if (Service.SrvClient.ClientInfo.LessonKind == NetExamSrvClient.LessonKind.Theory)
                 {
                     NetExamSrvClient.TheoryArticleContract sltdCntr = QuestionsView.SelectedItem as NetExamSrvClient.TheoryArticleContract;
                     if (sltdCntr != null)
@@ -452,7 +452,7 @@ namespace NetExamClient
                     }
                 }
                 //Обновляем заголовок. Теперь он не теряется при повторной сдаче билетов.
-                if (Service.SrvClient.ClientInfo.LessonKind == NetExamSrvClient.LessonKind.TestMode)
+                if (Service.SrvClient.ClientInfo.LessonKind == NetExamSrvClient.LessonKind.Test)
                     MainViewModel.Current.LessonItemName = Service.SrvClient.ClientInfo.LessonItemName;
             }
         }

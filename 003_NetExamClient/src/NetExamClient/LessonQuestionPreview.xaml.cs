@@ -2,7 +2,6 @@ using System.Linq;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
-using ZalteRia.Model;
 using NetExamClient.NetExamSrvClient;
 using NetExamClient.Service;
 using Forward.Toolkit.Extensions;
@@ -81,8 +80,8 @@ namespace NetExamClient {
 
         public LessonQuestionPreview() {
             InitializeComponent();
-            this.BtnAccept.Content = NetExamClient.Service.Language.Instance.Get("LessonQuestionPreview.Accept", "Принять ответ");
-            this.BtnGoBack.Content = NetExamClient.Service.Language.Instance.Get("LessonQuestionPreview.GoBack", "Вернуться к списку вопросов");
+            this.BtnAccept.Content = Forward.NetExam.Shared.Language.Instance.Get("LessonQuestionPreview.Accept", "Принять ответ");
+            this.BtnGoBack.Content = Forward.NetExam.Shared.Language.Instance.Get("LessonQuestionPreview.GoBack", "Вернуться к списку вопросов");
         }
 
         private void BtnGoBack_Click(object sender, RoutedEventArgs e) {

@@ -70,7 +70,7 @@ namespace NetExamClient
             {
                 if (!ls.IsAnswersCorrected)
                 {
-                    if (SrvClient.ClientInfo.TestProcedure == NetExamClient.NetExamSrvClient.TestProcedure.ExamAC)
+                    if (SrvClient.ClientInfo.TestProcedure == NetExamClient.NetExamSrvClient.TestProcedure.p_new)
                     {
                         blockNumErrors.Add(ls.BlockNum);
                     }
@@ -85,13 +85,13 @@ namespace NetExamClient
             }
             else
             {
-                if (SrvClient.ClientInfo.TestProcedure == NetExamClient.NetExamSrvClient.TestProcedure.ExamAC)
+                if (SrvClient.ClientInfo.TestProcedure == NetExamClient.NetExamSrvClient.TestProcedure.p_new)
                 {
                     if (errorCount < 2)
                     {
                         return true;
                     }
-                    // ExamAC allows two errors only when they fall in different blocks, e.g.
+                    // The new procedure (p_new) allows two errors only when they fall in different blocks, e.g.
                     // blocks 3 and 7 pass, two in block 3 fail.
                     return (errorCount == 2) && (blockNumErrors[0] != blockNumErrors[1]);
                 }
@@ -132,9 +132,9 @@ namespace NetExamClient
             }
             else
             {
-                if (SrvClient.ClientInfo.TestProcedure == NetExamClient.NetExamSrvClient.TestProcedure.ExamAC)
+                if (SrvClient.ClientInfo.TestProcedure == NetExamClient.NetExamSrvClient.TestProcedure.p_new)
                 {
-                    // ExamAC passes the main ticket only with no errors; one or two errors lead to
+                    // The new procedure (p_new) passes the main ticket only with no errors; one or two errors lead to
                     // the extra round instead.
                     return errorCount == 0;
                 }
@@ -150,7 +150,7 @@ namespace NetExamClient
                 return;
             }
             
-            if (SrvClient.Ticket != null && SrvClient.TicketBonus != null && SrvClient.ClientInfo.TestProcedure == NetExamClient.NetExamSrvClient.TestProcedure.ExamAC)
+            if (SrvClient.Ticket != null && SrvClient.TicketBonus != null && SrvClient.ClientInfo.TestProcedure == NetExamClient.NetExamSrvClient.TestProcedure.p_new)
             {
                 // Recomputed only before any bonus question is committed and before an extra round
                 // is set, so blocks stay fixed once it begins.

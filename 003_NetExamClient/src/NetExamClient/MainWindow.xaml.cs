@@ -7,7 +7,6 @@ using System.Windows.Media.Animation;
 using System.Xml.Serialization;
 using System.IO.Compression;
 using System.Security.Cryptography;
-using NetExamClient.Pages;
 using NetExamClient.NetExamSrvClient;
 using System.ComponentModel;
 using ZalteRia;
@@ -24,7 +23,7 @@ namespace NetExamClient
     {
         public static TestProcedure TestProcedure;
 
-        public static string MainWindowTitle { get { return ZalteRia.Language.Instance.Get("Common.ApplicationTitle"+CommonConfiguration.ProductEdition.ToString(),"Сетевой комплекс. Клиент")+"."; } }
+        public static string MainWindowTitle { get { return Forward.NetExam.Shared.Language.Instance.Get("Common.ApplicationTitle"+CommonConfiguration.ProductEdition.ToString(),"Сетевой комплекс. Клиент")+"."; } }
 
         public static bool IsClosing
         {
@@ -37,9 +36,10 @@ namespace NetExamClient
         public MainWindow()
         {
             InitializeComponent();
-            txTeacherInspector.Text = ZalteRia.Language.Instance.Get("MainWindow.TeacherInspectorCrane","Преподаватель: ");
-            txStudent.Text = ZalteRia.Language.Instance.Get("MainWindow.Student_Crane", "Кандидат: ");
-            txLeftQuestion.Text = ZalteRia.Language.Instance.Get("MainWindow.LeftQuestion", "Осталось вопросов: ");
+            ViewModel = MainViewModel.Current;
+            txTeacherInspector.Text = Forward.NetExam.Shared.Language.Instance.Get("MainWindow.TeacherInspectorCrane","Преподаватель: ");
+            txStudent.Text = Forward.NetExam.Shared.Language.Instance.Get("MainWindow.Student_Crane", "Кандидат: ");
+            txLeftQuestion.Text = Forward.NetExam.Shared.Language.Instance.Get("MainWindow.LeftQuestion", "Осталось вопросов: ");
             Title = MainWindowTitle;
             _current = this;
             try
@@ -48,7 +48,7 @@ namespace NetExamClient
                 // stops the application before any connection is tried.
                 if (Settings.ServiceSettings.Current.WorkPlaceNum < 1)
                 {
-                    MsgWindow.Show(String.Format(ZalteRia.Language.Instance.Get("MainWindow.NumberWorkPlace", "Номер рабочего места введен неверно. Введите значение от 1 до максимально допустимого для вашей лицензии.")), "", MsgWindowType.Informaton);
+                    MsgWindow.Show(String.Format(Forward.NetExam.Shared.Language.Instance.Get("MainWindow.NumberWorkPlace", "Номер рабочего места введен неверно. Введите значение от 1 до максимально допустимого для вашей лицензии.")), "", MsgWindowType.Informaton);
                     App.Current.Shutdown();
                     return;
                 }
@@ -61,7 +61,7 @@ namespace NetExamClient
             }
             catch
             {
-                MsgWindow.Show(ZalteRia.Language.Instance.Get("MainWindow.WrongConnectSettings", "Параметры подключения введены неверно."), "", MsgWindowType.Informaton);
+                MsgWindow.Show(Forward.NetExam.Shared.Language.Instance.Get("MainWindow.WrongConnectSettings", "Параметры подключения введены неверно."), "", MsgWindowType.Informaton);
                 App.Current.Shutdown();
                 return;
             }
@@ -120,7 +120,7 @@ namespace NetExamClient
                 MainViewModel.Current.TestKindText = null;
                 MainViewModel.Current.TestTypeText = null;
                 if (String.IsNullOrEmpty(msg))
-                    tbInfo.Text = ZalteRia.Language.Instance.Get("MainWindow.WaitLoadPersonalInfo", "Дождитесь появления на экране Ваших персональных данных.");
+                    tbInfo.Text = Forward.NetExam.Shared.Language.Instance.Get("MainWindow.WaitLoadPersonalInfo", "Дождитесь появления на экране Ваших персональных данных.");
                 else
                     tbInfo.Text = msg;
                 if (LessonPage.Current != null)
@@ -137,10 +137,10 @@ namespace NetExamClient
                 
                 // If the server rejects the Idle status, the method stops here, leaving the old
                 // page in the frame and any video player window open.
-                if (SrvClient.IsOpen && !SrvClient.SetClientStatus(ClientTestiongStatus.Idle)) return;
+                if (SrvClient.IsOpen && !SrvClient.SetClientStatus(ClientTestiongStatus.None)) return;
                 // Only the first VideoPlayerWindow found is closed; closing inside the loop is
                 // safe only because the break leaves the enumeration at once.
-                foreach (Window w in Application.Current.Windows)
+                foreach (Window w in System.Windows.Application.Current.Windows)
                 {
                     if (w is VideoPlayerWindow vpw)
                     {
@@ -164,11 +164,11 @@ namespace NetExamClient
             {
                 Dispatcher.Invoke(new System.Action(() =>
                 {
-                    tbInfo.Text = ZalteRia.Language.Instance.Get("MainWindow.AcceptPersonalInfo", "Подтвердите правильность Ваших персональных данных, нажав кнопку «Подтвердить данные». Если данные не верны, нажмите кнопку «Отмена».");
+                    tbInfo.Text = Forward.NetExam.Shared.Language.Instance.Get("MainWindow.AcceptPersonalInfo", "Подтвердите правильность Ваших персональных данных, нажав кнопку «Подтвердить данные». Если данные не верны, нажмите кнопку «Отмена».");
                     MainViewModel.Current.NewLessonItemButtonVisibility = Visibility.Collapsed;
                     ItIsYou page = new ItIsYou(clientInfo);
                     mainFrame.Navigate(page);
-                    SrvClient.SetClientStatus(ClientTestiongStatus.WaitingForAccepting);
+                    SrvClient.SetClientStatus(ClientTestiongStatus.WaitItIsYou);
                 }));
             }
         }
@@ -186,14 +186,14 @@ namespace NetExamClient
                 {
                     if (executeInfo)
                     {
-                        tbInfo.Text = ZalteRia.Language.Instance.Get("MainWindow.ReadHelp", "Прочитайте инструкцию. Когда будете готовы, нажмите кнопку «Начать тестирование».");
+                        tbInfo.Text = Forward.NetExam.Shared.Language.Instance.Get("MainWindow.ReadHelp", "Прочитайте инструкцию. Когда будете готовы, нажмите кнопку «Начать тестирование».");
                     }
                     MainViewModel.Current.NewLessonItemButtonVisibility = Visibility.Collapsed;
                     UpdateInfo();
 
                     // The instruction page is opened only when the server accepts the status
                     // change.
-                    if (!SrvClient.SetClientStatus(ClientTestiongStatus.TeacherInspectorPage)) return;
+                    if (!SrvClient.SetClientStatus(ClientTestiongStatus.ViewInfo)) return;
 
                     if (executeInfo)
                     {
@@ -226,7 +226,7 @@ namespace NetExamClient
                                         
                     if (SrvClient.ValidateConnection())
                     {
-                        tbInfo.Text = ZalteRia.Language.Instance.Get("MainWindow.SelectQuestionByPicture", "Выберите интересующий Вас вопрос, нажав на его изображение.");
+                        tbInfo.Text = Forward.NetExam.Shared.Language.Instance.Get("MainWindow.SelectQuestionByPicture", "Выберите интересующий Вас вопрос, нажав на его изображение.");
                         NetExamClient.Settings.ServiceSettings.LoggerWrite("Окно - основные вопросы (ExecuteStartLesson)");
                         LessonPage LP = new LessonPage();
                         LP.LoadQuestions(LoadQuestionType.Ticket);
@@ -243,7 +243,7 @@ namespace NetExamClient
         public void ExecureStartBonusLesson()
         {
             MainViewModel.Current.NewLessonItemButtonVisibility = Visibility.Collapsed;                                    
-            tbInfo.Text = ZalteRia.Language.Instance.Get("MainWindow.SelectQuestionByPicture", "Выберите интересующий Вас вопрос, нажав на его изображение.");
+            tbInfo.Text = Forward.NetExam.Shared.Language.Instance.Get("MainWindow.SelectQuestionByPicture", "Выберите интересующий Вас вопрос, нажав на его изображение.");
             NetExamClient.Settings.ServiceSettings.LoggerWrite("Окно - дополнительные вопросы (ExecureStartBonusLesson)");
             if (SrvClient.ValidateConnection())
             {
@@ -264,7 +264,7 @@ namespace NetExamClient
                 {
                     MainViewModel.Current.NewLessonItemButtonVisibility = Visibility.Visible;
                 }
-                tbInfo.Text = ZalteRia.Language.Instance.Get("MainWindow.SelectQuestionByPicture", "Выберите интересующий Вас вопрос, нажав на его изображение.");
+                tbInfo.Text = Forward.NetExam.Shared.Language.Instance.Get("MainWindow.SelectQuestionByPicture", "Выберите интересующий Вас вопрос, нажав на его изображение.");
                 NetExamClient.Settings.ServiceSettings.LoggerWrite("Окно - просморт ошибок (ExecureViewErrors)");
                 LessonPage LP = new LessonPage();
                 LP.LoadQuestions(LoadQuestionType.ViewErrors);
@@ -297,7 +297,7 @@ namespace NetExamClient
                     if (LessonUtility.TryAgain)
                     {
                         mainFrame.Navigate(new TicketBonusInfo());
-                        tbInfo.Text = ZalteRia.Language.Instance.Get("MainWindow.AdvancedQuestion", "В процессе тестирования Вами были допущены ошибки. В соответствии с методикой тестирования Вам предложено ответить на дополнительные вопросы за дополнительное время. Нажмите кнопку «Ответить на дополнительные вопросы».");
+                        tbInfo.Text = Forward.NetExam.Shared.Language.Instance.Get("MainWindow.AdvancedQuestion", "В процессе тестирования Вами были допущены ошибки. В соответствии с методикой тестирования Вам предложено ответить на дополнительные вопросы за дополнительное время. Нажмите кнопку «Ответить на дополнительные вопросы».");
                     }
                     else
                     {
@@ -306,11 +306,11 @@ namespace NetExamClient
                         mainFrame.Navigate(RP);
                         if (isCorrect)
                         {
-                            tbInfo.Text = (SrvClient.ClientInfo.IsCanNewTicket ? ZalteRia.Language.Instance.Get("MainWindow.ExamCompleteCorrectWithNewTest", "Экзамен завершен. Чтобы прочесть комментарий к вопросам и проверить правильность Ваших ответов, нажмите кнопку «Посмотреть ошибки». Также Вы можете запросить новый тест у преподавателя, кликнув по кнопке «Новый тест».") : ZalteRia.Language.Instance.Get("MainWindow.ExamCompleteCorrect", "Экзамен завершен. Чтобы прочесть комментарии к вопросам и проверить правильность Ваших ответов, нажмите кнопку «Посмотреть ошибки».")); 
+                            tbInfo.Text = (SrvClient.ClientInfo.IsCanNewTicket ? Forward.NetExam.Shared.Language.Instance.Get("MainWindow.ExamCompleteCorrectWithNewTest", "Экзамен завершен. Чтобы прочесть комментарий к вопросам и проверить правильность Ваших ответов, нажмите кнопку «Посмотреть ошибки». Также Вы можете запросить новый тест у преподавателя, кликнув по кнопке «Новый тест».") : Forward.NetExam.Shared.Language.Instance.Get("MainWindow.ExamCompleteCorrect", "Экзамен завершен. Чтобы прочесть комментарии к вопросам и проверить правильность Ваших ответов, нажмите кнопку «Посмотреть ошибки».")); 
                         }
                         else
                         {
-                            tbInfo.Text = (SrvClient.ClientInfo.IsCanNewTicket ? ZalteRia.Language.Instance.Get("MainWindow.ExamCompleteUnCorrectWithNewTest", "Экзамен завершен. Чтобы прочесть комментарий к вопросам и проверить правильность Ваших ответов, нажмите кнопку «Посмотреть ошибки». Также Вы можете запросить новый тест у преподавателя, кликнув по кнопке «Новый тест».") : ZalteRia.Language.Instance.Get("MainWindow.ExamCompleteUnCorrect", "Экзамен завершен. Чтобы прочесть комментарии к вопросам и проверить правильность Ваших ответов, нажмите кнопку «Посмотреть ошибки».")); 
+                            tbInfo.Text = (SrvClient.ClientInfo.IsCanNewTicket ? Forward.NetExam.Shared.Language.Instance.Get("MainWindow.ExamCompleteUnCorrectWithNewTest", "Экзамен завершен. Чтобы прочесть комментарий к вопросам и проверить правильность Ваших ответов, нажмите кнопку «Посмотреть ошибки». Также Вы можете запросить новый тест у преподавателя, кликнув по кнопке «Новый тест».") : Forward.NetExam.Shared.Language.Instance.Get("MainWindow.ExamCompleteUnCorrect", "Экзамен завершен. Чтобы прочесть комментарии к вопросам и проверить правильность Ваших ответов, нажмите кнопку «Посмотреть ошибки».")); 
                         }
                         // Statuses are sent off the UI thread. WithoutMark takes priority over
                         // pass or fail and is cleared once reported, so the next result is graded
@@ -318,20 +318,20 @@ namespace NetExamClient
                         NetExamHelper.callFunctionFromThread(() => {
                             if (NetExamClient.Service.SrvClient.WithoutMark != null && NetExamClient.Service.SrvClient.WithoutMark.Value)
                             {
-                                NetExamClient.Service.SrvClient.SetClientStatus(ClientTestiongStatus.ExaminationNotComplete);
+                                NetExamClient.Service.SrvClient.SetClientStatus(ClientTestiongStatus.WithoutMark);
                                 NetExamClient.Service.SrvClient.WithoutMark = null;
                             }
-                            else if (isCorrect) SrvClient.SetClientStatus(ClientTestiongStatus.TestResultsExcellent);
-                            else if (!isCorrect) SrvClient.SetClientStatus(ClientTestiongStatus.TestResultsFailed);
+                            else if (isCorrect) SrvClient.SetClientStatus(ClientTestiongStatus.Success);
+                            else if (!isCorrect) SrvClient.SetClientStatus(ClientTestiongStatus.Fail);
                         });
                     }
                 }
-                if (SrvClient.ClientInfo.LessonKind == LessonKind.Learn)
+                if (SrvClient.ClientInfo.LessonKind == LessonKind.Theory)
                 {
                     ResultPage RP = new ResultPage();
                     RP.ResultPageType = ResultType;
                     mainFrame.Navigate(RP);
-                    tbInfo.Text = ZalteRia.Language.Instance.Get("MainWindow.TheoryFinished","Вы закончили изучение теории для получения новых разделов нажмите кнопку «Новый материал».");
+                    tbInfo.Text = Forward.NetExam.Shared.Language.Instance.Get("MainWindow.TheoryFinished","Вы закончили изучение теории для получения новых разделов нажмите кнопку «Новый материал».");
                     NetExamHelper.callFunctionFromThread(()=>{
                                         SrvClient.SetClientStatus(ClientTestiongStatus.TheoryRead);
                     });
@@ -351,7 +351,7 @@ namespace NetExamClient
             // The fallback name is picked by the enum's integer value, so the array order must
             // match the TestProcedure values; a value of 6 or more throws IndexOutOfRangeException
             // even when a translation exists.
-            tbMetodik.Text = ZalteRia.Language.Instance.Get("TestProcedure_" + SrvClient.ClientInfo.TestProcedure.ToString(), new[] { "ПДД: Старая методика", "ПДД: Новая методика", "ОГ: базовый курс", "Машинист экскаватора", "Трактор", "ОГ: спец. курс по перевозке грузов в цистернах" }[(int)SrvClient.ClientInfo.TestProcedure]);
+            tbMetodik.Text = Forward.NetExam.Shared.Language.Instance.Get("TestProcedure_" + SrvClient.ClientInfo.TestProcedure.ToString(), new[] { "ПДД: Старая методика", "ПДД: Новая методика", "ОГ: базовый курс", "Машинист экскаватора", "Трактор", "ОГ: спец. курс по перевозке грузов в цистернах" }[(int)SrvClient.ClientInfo.TestProcedure]);
             tbStudentName.Text = SrvClient.ClientInfo.Name;
             MainViewModel.Current.LessonItemName = SrvClient.ClientInfo.LessonItemName;
             // Only the Hours component is printed, so a limit of 24 hours or more loses whole
@@ -395,15 +395,15 @@ namespace NetExamClient
         public void ExecuteNotifyLearningComplete()
         {
             if (SrvClient.ClientInfo == null) return;
-            if (SrvClient.ClientInfo.LessonKind == LessonKind.Learn)
+            if (SrvClient.ClientInfo.LessonKind == LessonKind.Theory)
             {
                 MainViewModel.Current.IsWaitingForNewLessonItem = true;                
-                tbInfo.Text = ZalteRia.Language.Instance.Get("MainWindow.NotificationSent", "Запрос отправлен преподавателю");
+                tbInfo.Text = Forward.NetExam.Shared.Language.Instance.Get("MainWindow.NotificationSent", "Запрос отправлен преподавателю");
             }
             else
             {
                 MainViewModel.Current.IsWaitingForNewLessonItem = true;
-                tbInfo.Text = ZalteRia.Language.Instance.Get("MainWindow.NotificationSent", "Запрос отправлен преподавателю");
+                tbInfo.Text = Forward.NetExam.Shared.Language.Instance.Get("MainWindow.NotificationSent", "Запрос отправлен преподавателю");
             }
             
             if (SrvClient.ValidateConnection())
@@ -454,7 +454,7 @@ namespace NetExamClient
                     MainViewModel.Current.IsWaitingForNewLessonItem = false;
                     if (SrvClient.ValidateConnection())
                     {
-                        tbInfo.Text = ZalteRia.Language.Instance.Get("MainWindow.NewMaterialInstruction", "По окончанию изучения теории нажмите кнопку \"Новый материал\", чтобы уведомить преподавателя и запросить следующую статью.");
+                        tbInfo.Text = Forward.NetExam.Shared.Language.Instance.Get("MainWindow.NewMaterialInstruction", "По окончанию изучения теории нажмите кнопку \"Новый материал\", чтобы уведомить преподавателя и запросить следующую статью.");
                         NetExamClient.Settings.ServiceSettings.LoggerWrite("Окно - теория (ExecuteStartLessonTheory)");
                         LessonPage LP = new LessonPage();
                         LP.LoadQuestions(LoadQuestionType.Theory);
@@ -470,7 +470,7 @@ namespace NetExamClient
         public void ExecuteDebug()
         {
             Btn_GetNewQuestion.Visibility = Visibility.Collapsed;
-            tbInfo.Text = ZalteRia.Language.Instance.Get("MainWindow.SelectQuestionByPicture", "Выберите интересующий Вас вопрос, нажав на его изображение.");
+            tbInfo.Text = Forward.NetExam.Shared.Language.Instance.Get("MainWindow.SelectQuestionByPicture", "Выберите интересующий Вас вопрос, нажав на его изображение.");
             NetExamClient.Settings.ServiceSettings.LoggerWrite("Окно - основные вопросы (ExecuteStartLesson)");
             LessonPage LP = new LessonPage();
             LP.LoadQuestions(LoadQuestionType.Debug);

@@ -13,9 +13,9 @@ namespace NetExamClient
         {
             InitializeComponent();
 
-            btn_yes.Content = Language.Instance.Get("MsgWindow.Yes", "Да");
-            btn_no.Content = Language.Instance.Get("MsgWindow.No", "Нет");
-            btn_ok.Content = Language.Instance.Get("MsgWindow.Ok", "OK");
+            btn_yes.Content = Forward.NetExam.Shared.Language.Instance.Get("MsgWindow.Yes", "Да");
+            btn_no.Content = Forward.NetExam.Shared.Language.Instance.Get("MsgWindow.No", "Нет");
+            btn_ok.Content = Forward.NetExam.Shared.Language.Instance.Get("MsgWindow.Ok", "OK");
         }
 
         /// <summary>

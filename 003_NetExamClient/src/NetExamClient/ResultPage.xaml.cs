@@ -37,8 +37,8 @@ namespace NetExamClient
                         {
                             if (Service.SrvClient.ClientInfo.ErrorCount != null)
                             {
-                                tbFactor.Text = Language.Instance.Get("ResultPage.AnswerErrors", "Вы превысили допустимое количество ошибок.");
-                                tbResult.Text = Language.Instance.Get("ResultPage.Undone", "не сдан");
+                                tbFactor.Text = Forward.NetExam.Shared.Language.Instance.Get("ResultPage.AnswerErrors", "Вы превысили допустимое количество ошибок.");
+                                tbResult.Text = Forward.NetExam.Shared.Language.Instance.Get("ResultPage.Undone", "не сдан");
                                 // Each branch that sets the texts also sets WithoutMark, and it is
                                 // true only where the grade reads as ungraded.
                                 Service.SrvClient.WithoutMark = false;
@@ -46,7 +46,7 @@ namespace NetExamClient
                             else
                             {
                                 tbFactor.Text = "Тестирование окончено";
-                                tbResult.Text = Language.Instance.Get("ResultPage.NotConsidered", "без оценки");
+                                tbResult.Text = Forward.NetExam.Shared.Language.Instance.Get("ResultPage.NotConsidered", "без оценки");
                                 Service.SrvClient.WithoutMark = true;
 
                             }
@@ -55,15 +55,15 @@ namespace NetExamClient
                         {
                             if (Service.SrvClient.ClientInfo.ErrorCount != null)
                             {
-                                tbFactor.Text = Language.Instance.Get("ResultPage.AnswerErrors", "Вы превысили допустимое количество ошибок.");
-                                tbResult.Text = Language.Instance.Get("ResultPage.Undone", "не сдан");
+                                tbFactor.Text = Forward.NetExam.Shared.Language.Instance.Get("ResultPage.AnswerErrors", "Вы превысили допустимое количество ошибок.");
+                                tbResult.Text = Forward.NetExam.Shared.Language.Instance.Get("ResultPage.Undone", "не сдан");
                                 Service.SrvClient.WithoutMark = false;
 
                             }
                             else
                             {
                                 tbFactor.Text = "Тестирование окончено";
-                                tbResult.Text = Language.Instance.Get("ResultPage.NotConsidered", "без оценки");
+                                tbResult.Text = Forward.NetExam.Shared.Language.Instance.Get("ResultPage.NotConsidered", "без оценки");
                                 Service.SrvClient.WithoutMark = true;
                             }
 
@@ -74,15 +74,15 @@ namespace NetExamClient
                         {
                             if (Service.SrvClient.ClientInfo.ErrorCount != null)
                             {
-                                tbFactor.Text = Language.Instance.Get("ResultPage.AnswersCorrect", "Вы ответили правильно.");
-                                tbResult.Text = Language.Instance.Get("ResultPage.Done", "сдан");
+                                tbFactor.Text = Forward.NetExam.Shared.Language.Instance.Get("ResultPage.AnswersCorrect", "Вы ответили правильно.");
+                                tbResult.Text = Forward.NetExam.Shared.Language.Instance.Get("ResultPage.Done", "сдан");
                                 Service.SrvClient.WithoutMark = false;
 
                             }
                             else
                             {
                                 tbFactor.Text = "Тестирование окончено";
-                                tbResult.Text = Language.Instance.Get("ResultPage.NotConsidered", "без оценки");
+                                tbResult.Text = Forward.NetExam.Shared.Language.Instance.Get("ResultPage.NotConsidered", "без оценки");
                                 Service.SrvClient.WithoutMark = true;
                             }
                         }
@@ -90,14 +90,14 @@ namespace NetExamClient
                         {
                             if (Service.SrvClient.ClientInfo.ErrorCount != null)
                             {
-                                tbFactor.Text = Language.Instance.Get("ResultPage.AnswersCorrect", "Вы ответили правильно.");
-                                tbResult.Text = Language.Instance.Get("ResultPage.Done", "сдан");
+                                tbFactor.Text = Forward.NetExam.Shared.Language.Instance.Get("ResultPage.AnswersCorrect", "Вы ответили правильно.");
+                                tbResult.Text = Forward.NetExam.Shared.Language.Instance.Get("ResultPage.Done", "сдан");
                                 Service.SrvClient.WithoutMark = false;
                             }
                             else
                             {
                                 tbFactor.Text = "Тестирование окончено";
-                                tbResult.Text = Language.Instance.Get("ResultPage.NotConsidered", "без оценки");
+                                tbResult.Text = Forward.NetExam.Shared.Language.Instance.Get("ResultPage.NotConsidered", "без оценки");
                                 Service.SrvClient.WithoutMark = true;
                             }
                         }
@@ -110,14 +110,14 @@ namespace NetExamClient
                             if (Service.SrvClient.ClientInfo.ErrorCount == null)
                             {
                                 tbFactor.Text = "Тестирование окончено";
-                                tbResult.Text = Language.Instance.Get("ResultPage.NotConsidered", "без оценки");
+                                tbResult.Text = Forward.NetExam.Shared.Language.Instance.Get("ResultPage.NotConsidered", "без оценки");
                                 Service.SrvClient.WithoutMark = true;
                             }
                         }
                         else if (Service.SrvClient.ClientInfo.ErrorCount != null)
                         {
-                            tbFactor.Text = Language.Instance.Get("ResultPage.TimeOut", "Закончилось отведенное для ответов время.");
-                            tbResult.Text = Language.Instance.Get("ResultPage.Undone", "не сдан");
+                            tbFactor.Text = Forward.NetExam.Shared.Language.Instance.Get("ResultPage.TimeOut", "Закончилось отведенное для ответов время.");
+                            tbResult.Text = Forward.NetExam.Shared.Language.Instance.Get("ResultPage.Undone", "не сдан");
                             Service.SrvClient.WithoutMark = false;
                         }
                         else
@@ -126,8 +126,8 @@ namespace NetExamClient
                             if (Service.SrvClient.Ticket.Questions.Any(q => q.IsUserCommited == false))
                             {
                                 // Не все вопросы с ответом - время вышло
-                                tbFactor.Text = Language.Instance.Get("ResultPage.TimeOut", "Закончилось отведенное для ответов время.");
-                                tbResult.Text = Language.Instance.Get("ResultPage.Undone", "не сдан");
+                                tbFactor.Text = Forward.NetExam.Shared.Language.Instance.Get("ResultPage.TimeOut", "Закончилось отведенное для ответов время.");
+                                tbResult.Text = Forward.NetExam.Shared.Language.Instance.Get("ResultPage.Undone", "не сдан");
                                 Service.SrvClient.WithoutMark = false;
 
                             }
@@ -135,8 +135,8 @@ namespace NetExamClient
                             {
                                 // Все вопросы с ответом - Закончилось отведенное для ответов время. Обучение без оценки
 
-                                tbFactor.Text = Language.Instance.Get("ResultPage.TimeOut", "Закончилось отведенное для ответов время.");
-                                tbResult.Text = Language.Instance.Get("ResultPage.NotConsidered", "без оценки");
+                                tbFactor.Text = Forward.NetExam.Shared.Language.Instance.Get("ResultPage.TimeOut", "Закончилось отведенное для ответов время.");
+                                tbResult.Text = Forward.NetExam.Shared.Language.Instance.Get("ResultPage.NotConsidered", "без оценки");
                                 Service.SrvClient.WithoutMark = true;
                             }
                         }
@@ -155,10 +155,10 @@ namespace NetExamClient
             InitializeComponent();
 
             // Placeholder reason, shown until ResultPageType is assigned.
-            this.tbFactor.Text = Language.Instance.Get("ResultPage.Factor", "Причина");
-            this.txOcenka.Text = Language.Instance.Get("ResultPage.Ocenka", "Оценка: ");
-            this.BtnShowErrors.Content = Language.Instance.Get("ResultPage.ShowErrors", "Посмотреть ошибки");
-            this.BtnGetNewTicket.Content = Language.Instance.Get("ResultPage.GetNewTicket_Crane", "Новый тест");
+            this.tbFactor.Text = Forward.NetExam.Shared.Language.Instance.Get("ResultPage.Factor", "Причина");
+            this.txOcenka.Text = Forward.NetExam.Shared.Language.Instance.Get("ResultPage.Ocenka", "Оценка: ");
+            this.BtnShowErrors.Content = Forward.NetExam.Shared.Language.Instance.Get("ResultPage.ShowErrors", "Посмотреть ошибки");
+            this.BtnGetNewTicket.Content = Forward.NetExam.Shared.Language.Instance.Get("ResultPage.GetNewTicket_Crane", "Новый тест");
         }
 
         private void BtnShowErrors_Click(object sender, RoutedEventArgs e)

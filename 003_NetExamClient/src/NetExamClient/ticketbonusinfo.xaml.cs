@@ -22,14 +22,14 @@ namespace NetExamClient
 
         public TicketBonusInfo()
         {
-            this.Resources.Add("TicketBonusInfo.Answer10Questions", Language.Instance.Get("TicketBonusInfo.Answer10Questions", "Вы допустили 2 ошибки в разных блоках. Ответьте на 10 дополнительных вопросов."));
-            this.Resources.Add("TicketBonusInfo.Answer5Questions", Language.Instance.Get("TicketBonusInfo.Answer5Questions", "Вы допустили 1 ошибку. Ответьте на 5 дополнительных вопросов"));
+            this.Resources.Add("TicketBonusInfo.Answer10Questions", Forward.NetExam.Shared.Language.Instance.Get("TicketBonusInfo.Answer10Questions", "Вы допустили 2 ошибки в разных блоках. Ответьте на 10 дополнительных вопросов."));
+            this.Resources.Add("TicketBonusInfo.Answer5Questions", Forward.NetExam.Shared.Language.Instance.Get("TicketBonusInfo.Answer5Questions", "Вы допустили 1 ошибку. Ответьте на 5 дополнительных вопросов"));
 
             InitializeComponent();
 
-            this.txStart.Text = Language.Instance.Get("TicketBonusInfo.Start", "Тестирование начнется через ");
-            this.txSecond.Text = Language.Instance.Get("TicketBonusInfo.Second", " секунд");
-            this.BtnOk.Content = Language.Instance.Get("TicketBonusInfo.Ok","Ответить на дополнительные вопросы");
+            this.txStart.Text = Forward.NetExam.Shared.Language.Instance.Get("TicketBonusInfo.Start", "Тестирование начнется через ");
+            this.txSecond.Text = Forward.NetExam.Shared.Language.Instance.Get("TicketBonusInfo.Second", " секунд");
+            this.BtnOk.Content = Forward.NetExam.Shared.Language.Instance.Get("TicketBonusInfo.Ok","Ответить на дополнительные вопросы");
 
             // Counts only questions whose block is in LessonUtility.BonusBlocks. TicketBonus must
             // be set before this page is created.

@@ -6,8 +6,6 @@ using System.Windows.Controls;
 using NetExamClient.NetExamSrvClient;
 using NetExamClient.Service;
 using Shared;
-using Shared.Extensions;
-using Shared.Service;
 
 namespace NetExamClient.Controls
 {
@@ -65,7 +63,7 @@ namespace NetExamClient.Controls
 
                     // Document can be null before the first page has loaded, hence the
                     // null-conditionals when scrolling back to the top.
-                    var doc = webArticle.Document as mshtml.HTMLDocument;
+                    dynamic doc = webArticle.Document;
                     doc?.parentWindow?.scroll(0, 0);
                 }
 
@@ -100,7 +98,7 @@ namespace NetExamClient.Controls
         private void WebArticleOnLoadCompleted(object sender, System.Windows.Navigation.NavigationEventArgs navigationEventArgs)
         {
             // отключение контекстного меню и выделения (тонировки текста) в браузере
-            var doc = webArticle.Document as mshtml.HTMLDocument;
+            dynamic doc = webArticle.Document;
             // With no document or window yet there is nothing to run script in.
             if (doc == null || doc.parentWindow == null)
             {
@@ -133,7 +131,7 @@ namespace NetExamClient.Controls
             InitializeComponent();
             // Silent stops script error dialogs for every page this browser shows.
             SuppressScriptErrors(webArticle, true);
-            BtnGoBack.Content = Language.Instance.Get("StandartTheory.GoBack", "Вернуться к списку статей");
+            BtnGoBack.Content = Forward.NetExam.Shared.Language.Instance.Get("StandartTheory.GoBack", "Вернуться к списку статей");
         }
         
         [SuppressMessage("ReSharper", "UnusedParameter.Local")]

@@ -1,17 +1,19 @@
 using System;
-using NetExamClient.Controls.Tester;
 using NetExamClient.NetExamSrvClient;
 using ZalteRia;
 using ZalteRia.WCF;
+using INetExamService = NetExamClient.NetExamSrvClient.INetExamService;
+using ClientInfo = NetExamClient.NetExamSrvClient.ClientInfo;
+using TicketContract = NetExamClient.NetExamSrvClient.TicketContract;
+using AnswerContract = NetExamClient.NetExamSrvClient.AnswerContract;
+using QuestionContract = NetExamClient.NetExamSrvClient.QuestionContract;
 using System.ServiceModel;
 using System.ServiceModel.Channels;
 using System.Windows;
 using NetExamClient.Controls;
-using NetExamClient.Pages;
 using NetExamClient.Properties;
 using NetExamClient.Settings;
-using ZalteRia.Model;
-using Language = NetExamClient.Controls.Language;
+using Language = Forward.NetExam.Shared.Language;
 
 namespace NetExamClient.Service
 {

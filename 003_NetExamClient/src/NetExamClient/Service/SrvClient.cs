@@ -5,15 +5,17 @@ using System.ServiceModel;
 using System.Threading;
 using System.Windows;
 using NetExamClient.Controls;
-using NetExamClient.Controls.Tester;
 using NetExamClient.NetExamSrvClient;
-using NetExamClient.Pages;
 using NetExamClient.Service;
 using NetExamClient.Settings;
 using ZalteRia;
-using ZalteRia.Model;
 using ZalteRia.WCF;
-using Language = NetExamClient.Controls.Language;
+using INetExamService = NetExamClient.NetExamSrvClient.INetExamService;
+using ClientInfo = NetExamClient.NetExamSrvClient.ClientInfo;
+using TicketContract = NetExamClient.NetExamSrvClient.TicketContract;
+using AnswerContract = NetExamClient.NetExamSrvClient.AnswerContract;
+using QuestionContract = NetExamClient.NetExamSrvClient.QuestionContract;
+using Language = Forward.NetExam.Shared.Language;
 
 namespace NetExamClient.Service
 {
@@ -141,7 +143,7 @@ namespace NetExamClient.Service
 				{
 					//тест был прерван
 					var prevLessonKind = MainViewModel.Current.CurrentLessonKind;
-					MainViewModel.Current.CurrentLessonKind = LessonKind.Unknown;
+					MainViewModel.Current.CurrentLessonKind = LessonKind.Undefined;
 					MainViewModel.Current.LessonItemName = string.Empty;
 					MainViewModel.Current.TestPassingProgressVisibility = Visibility.Collapsed;
 					MainViewModel.Current.TimerVisibility = Visibility.Collapsed;
@@ -330,6 +332,14 @@ namespace NetExamClient.Service
 				ServiceSettings.LoggerWrite("Получение основного билета - попытка");
 				Ticket = _client.GetTicket(ServiceSettings.Current.WorkPlaceNum.ToString());
 				ServiceSettings.LoggerWrite("Получение основного билета - успешно");
+				// The new procedure may owe extra questions from the blocks with errors; its bonus
+				// ticket comes with the main one (LessonUtility.ValidateTryAgain reads both).
+				if (Ticket != null && ClientInfo?.TestProcedure == TestProcedure.p_new)
+				{
+					ServiceSettings.LoggerWrite("Получение дополнительного билета - попытка");
+					TicketBonus = _client.GetBonusTicket(ServiceSettings.Current.WorkPlaceNum.ToString());
+					ServiceSettings.LoggerWrite("Получение дополнительного билета - успешно");
+				}
 			}
 			catch (CommunicationException e)
 			{

@@ -73,6 +73,7 @@ namespace NetExamClient.Settings
 
         public void SaveSettings() 
         {                      
+            Directory.CreateDirectory(Path.GetDirectoryName(FullPathFile));
             settingsFile.WriteXml(FullPathFile);
         }
         

@@ -19,18 +19,18 @@ namespace NetExamClient.Settings
         public ServiceSettingsForm()
         {
             // Added before InitializeComponent so the resource exists when the XAML is loaded.
-            Resources.Add("ServiceSettingsForm.ConnectionEstablished", NetExamClient.Language.Instance.Get("ServiceSettingsForm.ConnectionEstablished", "Подключение установлено"));
+            Resources.Add("ServiceSettingsForm.ConnectionEstablished", Forward.NetExam.Shared.Language.Instance.Get("ServiceSettingsForm.ConnectionEstablished", "Подключение установлено"));
             this.InitializeComponent();
 
             //Языковые строки
-            this.txNumber.Text = NetExamClient.Language.Instance.Get("ServiceSettingsForm.Servername", "Имя или сетевой адрес сервера:");
-            this.txPort.Text = NetExamClient.Language.Instance.Get("ServiceSettingsForm.Port", "Порт:");
-            this.txNumberplace.Text = NetExamClient.Language.Instance.Get("ServiceSettingsForm.Numberplace", "Номер рабочего места:");
-            this.tbTestResult.Text = NetExamClient.Language.Instance.Get("ServiceSettingsForm.TestResult", "Для проверки подключения нажмите на кнопку «Проверка подключения»");
-            this.btBtnTryConnect.Content = NetExamClient.Language.Instance.Get("ServiceSettingsForm.Btn", "Проверка подключения");
-            this.txSetup.Text = NetExamClient.Language.Instance.Get("ServiceSettingsForm.Setup", "Настройки клиента");
-            this.btOk.Content = NetExamClient.Language.Instance.Get("ServiceSettingsForm.Ok", "Ok");
-            this.btCancel.Content = NetExamClient.Language.Instance.Get("ServiceSettingsForm.Cancel", "Отмена");
+            this.txNumber.Text = Forward.NetExam.Shared.Language.Instance.Get("ServiceSettingsForm.Servername", "Имя или сетевой адрес сервера:");
+            this.txPort.Text = Forward.NetExam.Shared.Language.Instance.Get("ServiceSettingsForm.Port", "Порт:");
+            this.txNumberplace.Text = Forward.NetExam.Shared.Language.Instance.Get("ServiceSettingsForm.Numberplace", "Номер рабочего места:");
+            this.tbTestResult.Text = Forward.NetExam.Shared.Language.Instance.Get("ServiceSettingsForm.TestResult", "Для проверки подключения нажмите на кнопку «Проверка подключения»");
+            this.btBtnTryConnect.Content = Forward.NetExam.Shared.Language.Instance.Get("ServiceSettingsForm.Btn", "Проверка подключения");
+            this.txSetup.Text = Forward.NetExam.Shared.Language.Instance.Get("ServiceSettingsForm.Setup", "Настройки клиента");
+            this.btOk.Content = Forward.NetExam.Shared.Language.Instance.Get("ServiceSettingsForm.Ok", "Ok");
+            this.btCancel.Content = Forward.NetExam.Shared.Language.Instance.Get("ServiceSettingsForm.Cancel", "Отмена");
 
             this.Title = MainWindow.MainWindowTitle;
         }
@@ -43,7 +43,7 @@ namespace NetExamClient.Settings
         {
             if (string.IsNullOrWhiteSpace(tbServerName.Text))
             {
-                MsgWindow.Show(this, NetExamClient.Language.Instance.Get("ServiceSettingsForm.Number", "Введите имя сервера."), string.Empty, MsgWindowType.Informaton);
+                MsgWindow.Show(this, Forward.NetExam.Shared.Language.Instance.Get("ServiceSettingsForm.Number", "Введите имя сервера."), string.Empty, MsgWindowType.Informaton);
                 return false;
             }
 
@@ -51,14 +51,14 @@ namespace NetExamClient.Settings
             // overflowing input fails the TryParse.
             if (!int.TryParse(tbWorkPlaceNum.Text, out int number) || int.Parse(tbWorkPlaceNum.Text) < 1)
             {
-                MsgWindow.Show(this, string.Format(NetExamClient.Language.Instance.Get("ServiceSettingsForm.OneTwo", "Номер рабочего места введен неверно. Введите значение от 1 до максимально допустимого для вашей лицензии.")), string.Empty, MsgWindowType.Informaton);
+                MsgWindow.Show(this, string.Format(Forward.NetExam.Shared.Language.Instance.Get("ServiceSettingsForm.OneTwo", "Номер рабочего места введен неверно. Введите значение от 1 до максимально допустимого для вашей лицензии.")), string.Empty, MsgWindowType.Informaton);
                 return false;
             }
 
             // Only checks that the port parses as an int; the range is not checked.
             if (!int.TryParse(tbPort.Text, out number))
             {
-                MsgWindow.Show(this, NetExamClient.Language.Instance.Get("ServiceSettingsForm.WrongPort", "Номер порта введен неверно."), string.Empty, MsgWindowType.Informaton);
+                MsgWindow.Show(this, Forward.NetExam.Shared.Language.Instance.Get("ServiceSettingsForm.WrongPort", "Номер порта введен неверно."), string.Empty, MsgWindowType.Informaton);
                 return false;
             }
 
@@ -94,7 +94,7 @@ namespace NetExamClient.Settings
                 // message, not thrown.
                 NetExamClient.Service.SrvClient.Open();
 
-                tbTestResult.Text = NetExamClient.Language.Instance.Get("ServiceSettingsForm.Connected", "Подключение установлено");
+                tbTestResult.Text = Forward.NetExam.Shared.Language.Instance.Get("ServiceSettingsForm.Connected", "Подключение установлено");
 
                 // The connection is closed again right away; it is opened only as a test.
                 if (NetExamClient.Service.SrvClient.IsOpen)
@@ -105,7 +105,7 @@ namespace NetExamClient.Settings
             catch (Exception ex)
             {
                 tbTestResult.Foreground = Brushes.Red;
-                tbTestResult.Text = NetExamClient.Language.Instance.Get("ServiceSettingsForm.NoConnected", "Подключение не установлено: ") + ex.Message;
+                tbTestResult.Text = Forward.NetExam.Shared.Language.Instance.Get("ServiceSettingsForm.NoConnected", "Подключение не установлено: ") + ex.Message;
             }
 
         }

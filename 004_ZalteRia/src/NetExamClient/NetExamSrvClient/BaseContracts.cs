@@ -434,6 +434,12 @@ namespace NetExamClient.NetExamSrvClient
         /// </summary>
         [EnumMember]
         WithoutMark,
+
+        /// <summary>
+        /// Теория изучена: учащийся закончил читать выданный материал.
+        /// </summary>
+        [EnumMember]
+        TheoryRead,
     }
 
     /// <summary>
@@ -457,7 +463,19 @@ namespace NetExamClient.NetExamSrvClient
         None,
 
         [EnumMember]
-        Opops
+        Opops,
+
+        [EnumMember]
+        Theory,	//Теория
+
+        [EnumMember]
+        TheoryForAdmins,	//Теория для администраторов
+
+        [EnumMember]
+        WebCategory,	//Веб-страница
+
+        [EnumMember]
+        TextQF	//Текст
     }
 
     /// <summary>
