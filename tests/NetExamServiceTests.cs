@@ -37,13 +37,12 @@ namespace NetExam.Tests
             listener.Stop();
             Address = "net.tcp://netexam-server:" + port + "/";
             ServiceManager.StartServices(Address);
+            // One workstation channel serves all the tests: Mono's net.tcp does not take many
+            // sessions being opened and torn down in one process well.
+            Service = new ChannelFactory<INetExamService>(SrvParams.SrvBinding, new EndpointAddress(Address + SrvParams.SRV_NAME)).CreateChannel();
         }
 
-        public INetExamService Connect()
-        {
-            var factory = new ChannelFactory<INetExamService>(SrvParams.SrvBinding, new EndpointAddress(Address + SrvParams.SRV_NAME));
-            return factory.CreateChannel();
-        }
+        public INetExamService Service { get; private set; }
 
         public static TicketContract MakeTicket()
         {
@@ -72,7 +71,12 @@ namespace NetExam.Tests
         }
     }
 
-    public class NetExamServiceTests : IClassFixture<ServiceFixture>, IDisposable
+    /// <summary>
+    /// Run in a process of their own (trait Suite=Service): under Mono, net.tcp sessions being torn
+    /// down were seen to close file handles of other tests.
+    /// </summary>
+    [Trait("Suite", "Service")]
+    public class NetExamServiceTests : IClassFixture<ServiceFixture>
     {
         private readonly ServiceFixture _fixture;
         private readonly INetExamService _service;
@@ -80,10 +84,8 @@ namespace NetExam.Tests
         public NetExamServiceTests(ServiceFixture fixture)
         {
             _fixture = fixture;
-            _service = fixture.Connect();
+            _service = fixture.Service;
         }
-
-        public void Dispose() => ((ICommunicationObject)_service).Abort();
 
         /// <summary>Waits for a one-way call to reach the service.</summary>
         private static void WaitFor(Func<bool> condition)
@@ -349,7 +351,7 @@ namespace NetExam.Tests
             Assert.False(ServiceManager.IsOpen);
             _fixture.Start();
             Assert.True(ServiceManager.IsOpen);
-            Assert.True(_fixture.Connect().CanInitialize("14", "pc-14"));
+            Assert.True(_fixture.Service.CanInitialize("14", "pc-14"));
         }
     }
 }
