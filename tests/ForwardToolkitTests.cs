@@ -159,6 +159,42 @@ namespace NetExam.Tests
             Assert.Same(LocalizableString.Empty, ((Enum)null).GetDisplayName());
         }
 
+        [Fact]
+        public void SmallHelpersOfTheToolkit()
+        {
+            using (var md5 = System.Security.Cryptography.MD5.Create())
+                Assert.Equal("900150983cd24fb0d6963f7d28e17f72", string.Concat(md5.ComputeHash("abc", System.Text.Encoding.ASCII).Select(b => b.ToString("x2"))));
+
+            var factoryCalls = 0;
+            Assert.Equal(7, ((int?)7).GetValueOrDefault(() => ++factoryCalls));
+            Assert.Equal(1, ((int?)null).GetValueOrDefault(() => ++factoryCalls));
+            Assert.Equal(1, factoryCalls);
+
+            Assert.True(SpecializedConverter.StringToBoolean("Yes", false));
+            Assert.False(SpecializedConverter.StringToBoolean("off", true));
+            Assert.True(SpecializedConverter.StringToBoolean("maybe", true));
+            Assert.Null(SpecializedConverter.StringToBoolean(" "));
+
+            var target = new List<int> { 1 };
+            var weak = new Forward.Toolkit.WeakReference<IList<int>>(target);
+            Assert.Same(target, weak.Target);
+            Assert.Same(target, weak.TryCast<ICollection<int>>());
+            Assert.Equal("none", weak.TryCast<string>("none"));
+            GC.KeepAlive(target);
+
+            var rand = new XRand();
+            for (var i = 0; i < 50; i++)
+            {
+                Assert.InRange(rand[3], 0, 2);
+                Assert.InRange(rand[2.0, 5.0], 2.0, 5.0);
+            }
+            Assert.Equal(6, rand.ToString(3).Length);
+
+            var counter = 0;
+            var factory = new Forward.Toolkit.Patterns.LambdaFactory<int>(() => ++counter);
+            Assert.Equal(new[] { 1, 2 }, new[] { factory.Create(), factory.Create() });
+        }
+
         private class Provider : ILocalizationProvider
         {
             public string CurrentLanguage { get; set; } = "en";
