@@ -6,7 +6,6 @@ using INetExamService = NetExamClient.NetExamSrvClient.INetExamService;
 using ClientInfo = NetExamClient.NetExamSrvClient.ClientInfo;
 using TicketContract = NetExamClient.NetExamSrvClient.TicketContract;
 using AnswerContract = NetExamClient.NetExamSrvClient.AnswerContract;
-using QuestionContract = NetExamClient.NetExamSrvClient.QuestionContract;
 using System.ServiceModel;
 using System.ServiceModel.Channels;
 using System.Windows;

@@ -10,7 +10,6 @@ using NetExamClient.Service;
 using NetExamClient.Settings;
 using ZalteRia;
 using ZalteRia.WCF;
-using INetExamService = NetExamClient.NetExamSrvClient.INetExamService;
 using ClientInfo = NetExamClient.NetExamSrvClient.ClientInfo;
 using TicketContract = NetExamClient.NetExamSrvClient.TicketContract;
 using AnswerContract = NetExamClient.NetExamSrvClient.AnswerContract;
