@@ -27,19 +27,17 @@ namespace NetExam.Tests
             Start();
         }
 
-        public string Address { get; private set; }
-
         public void Start()
         {
             var listener = new TcpListener(IPAddress.Loopback, 0);
             listener.Start();
             var port = ((IPEndPoint)listener.LocalEndpoint).Port;
             listener.Stop();
-            Address = "net.tcp://netexam-server:" + port + "/";
-            ServiceManager.StartServices(Address);
+            var address = "net.tcp://netexam-server:" + port + "/";
+            ServiceManager.StartServices(address);
             // One workstation channel serves all the tests: Mono's net.tcp does not take many
             // sessions being opened and torn down in one process well.
-            Service = new ChannelFactory<INetExamService>(SrvParams.SrvBinding, new EndpointAddress(Address + SrvParams.SRV_NAME)).CreateChannel();
+            Service = new ChannelFactory<INetExamService>(SrvParams.SrvBinding, new EndpointAddress(address + SrvParams.SRV_NAME)).CreateChannel();
         }
 
         public INetExamService Service { get; private set; }
