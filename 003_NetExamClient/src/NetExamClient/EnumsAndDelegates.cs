@@ -12,7 +12,7 @@ namespace NetExamClient
 
     public enum LessonQuestionPreviewMode
     {
-        Testing, Preview, Detailed
+        Testing, Preview
     }
 
     public enum MsgWindowType

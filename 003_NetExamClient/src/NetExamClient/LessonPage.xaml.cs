@@ -88,9 +88,9 @@ namespace NetExamClient
             {
                 NetExamSrvClient.QuestionContract contract = QuestionsView.SelectedItem as NetExamSrvClient.QuestionContract;
                 questionPreview.DataContext = contract;
-                // A question the learner has already committed opens in Detailed mode, and any
-                // other question opens in Preview mode.
-                questionPreview.LessonQuestionPreviewMode = contract.IsUserCommited ? LessonQuestionPreviewMode.Detailed : LessonQuestionPreviewMode.Preview;
+                // A question the learner has already committed opens read-only in Preview mode, and
+                // any other question opens in Testing mode so it can be answered.
+                questionPreview.LessonQuestionPreviewMode = contract.IsUserCommited ? LessonQuestionPreviewMode.Preview : LessonQuestionPreviewMode.Testing;
                 questionPreview.Visibility = Visibility.Visible;
                 questionPreview.lbAnswers.Focus();
             }

@@ -263,6 +263,7 @@ namespace NetExamClient
                 if(SrvClient.ClientInfo != null && SrvClient.ClientInfo.IsCanNewTicket)
                 {
                     MainViewModel.Current.NewLessonItemButtonVisibility = Visibility.Visible;
+                    Btn_GetNewQuestion.Content = Forward.NetExam.Shared.Language.Instance.Get("MainWindow.GetNewTest", "Новый тест");
                 }
                 tbInfo.Text = Forward.NetExam.Shared.Language.Instance.Get("MainWindow.SelectQuestionByPicture", "Выберите интересующий Вас вопрос, нажав на его изображение.");
                 NetExamClient.Settings.ServiceSettings.LoggerWrite("Окно - просморт ошибок (ExecureViewErrors)");
@@ -451,6 +452,7 @@ namespace NetExamClient
                     MainViewModel.Current.TimerVisibility = (SrvClient.ClientInfo.TimeOut == TimeSpan.Zero ? Visibility.Collapsed : Visibility.Visible);
                     MainViewModel.Current.TestPassingProgressVisibility = Visibility.Collapsed;
                     MainViewModel.Current.NewLessonItemButtonVisibility = Visibility.Visible;
+                    Btn_GetNewQuestion.Content = Forward.NetExam.Shared.Language.Instance.Get("MainWindow.GetNewMaterial", "Новый материал");
                     MainViewModel.Current.IsWaitingForNewLessonItem = false;
                     if (SrvClient.ValidateConnection())
                     {
