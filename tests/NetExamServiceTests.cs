@@ -137,6 +137,17 @@ namespace NetExam.Tests
 
             NetExamClientManager.BanPC("pc-lifted", TimeSpan.Zero);
             Assert.True(_service.Initialize("4", "pc-lifted"));
+
+            // An expired seat ban does not hide, nor erase, an active workstation ban.
+            Assert.True(_service.Initialize("20", "pc-20"));
+            var seat = NetExamClientManager.GetClient("20");
+            NetExamClientManager.BanClient(seat, TimeSpan.FromMilliseconds(50));
+            seat.Unregister();
+            Thread.Sleep(100);
+            NetExamClientManager.BanPC("pc-evil", TimeSpan.FromMinutes(5));
+            Assert.False(_service.Initialize("20", "pc-evil"));
+            Assert.False(_service.Initialize("21", "pc-evil"));
+            NetExamClientManager.RemovePCBan("pc-evil");
         }
 
         [Fact]

@@ -227,9 +227,10 @@ namespace NetExamService
         }
       }
 
-      // The client-ID ban is checked first. If it is absent, the workstation ban is checked. A
+      // Registration is refused while either the client-ID ban or the workstation ban has not
+      // expired: the workstation ban is checked unless the client-ID ban is still active. A
       // blank UniquePCIndentifier makes the second lookup throw.
-      if ( _banStorage.TryGetValue(client.ID, out var ban) ||
+      if ( (_banStorage.TryGetValue(client.ID, out var ban) && DateTime.Now <= ban) ||
         _banStorage.TryGetValue(GetBanKeyForPC(client.UniquePCIndentifier), out ban) )
       {
         // A ban still applies at exactly its expiry instant.
