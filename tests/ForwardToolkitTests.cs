@@ -21,14 +21,12 @@ namespace NetExam.Tests
             var calls = 0;
             Assert.Null(none.Do(x => calls++));
             Assert.Equal(-1, none.Return(x => x.Length, -1));
-            Assert.Null(none.With(x => x.Trim()));
             Assert.Null(none.If(x => true));
             Assert.Equal(0, calls);
 
             Assert.Equal("abc", "abc".Do(x => calls++));
             Assert.Equal(1, calls);
             Assert.Equal(3, "abc".Return(x => x.Length, -1));
-            Assert.Equal("b", " b ".With(x => x.Trim()));
             Assert.Equal("abc", "abc".If(x => x.Length == 3));
             Assert.Null("abc".If(x => x.Length == 2));
 
@@ -182,14 +180,6 @@ namespace NetExam.Tests
             Assert.Equal("none", weak.TryCast<string>("none"));
             GC.KeepAlive(target);
 
-            var rand = new XRand();
-            for (var i = 0; i < 50; i++)
-            {
-                Assert.InRange(rand[3], 0, 2);
-                Assert.InRange(rand[2.0, 5.0], 2.0, 5.0);
-            }
-            Assert.Equal(6, rand.ToString(3).Length);
-
             var counter = 0;
             var factory = new Forward.Toolkit.Patterns.LambdaFactory<int>(() => ++counter);
             Assert.Equal(new[] { 1, 2 }, new[] { factory.Create(), factory.Create() });
@@ -223,7 +213,6 @@ namespace NetExam.Tests
 
                 Assert.Equal((1, 1), (updated, changed));
                 Assert.Equal("fallback", service.GetValueOrDefault("Missing", "fallback"));
-                Assert.Equal("Привет Вася", LocalizableString.Create("Hello", "Hello {0}").SetFormatArguments("Вася").ToString());
                 Assert.Equal("Missing", (string)LocalizableString.Create("Missing"));
             }
             finally

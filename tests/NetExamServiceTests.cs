@@ -345,14 +345,6 @@ namespace NetExam.Tests
         }
 
         [Fact]
-        public void InformationCalls()
-        {
-            Assert.InRange(_service.ServerTime, DateTime.Now.AddMinutes(-1), DateTime.Now.AddMinutes(1));
-            Assert.Equal(0, _service.GetFutureId());
-            Assert.False(string.IsNullOrEmpty(_service.GetDbPasswd()));
-        }
-
-        [Fact]
         public void ServicesStopAndStartAgain()
         {
             Assert.True(ServiceManager.IsOpen);

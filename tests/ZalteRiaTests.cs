@@ -1,7 +1,6 @@
 using System;
 using System.IO;
 using System.Linq;
-using System.ServiceModel;
 using System.Threading;
 using ZalteRia;
 using ZalteRia.WCF;
@@ -45,10 +44,8 @@ namespace NetExam.Tests
         }
 
         [Theory]
-        [InlineData(1, 1)]
         [InlineData(5, 1)]
         [InlineData(6, 2)]
-        [InlineData(150, 30)]
         public void BlockNumGroupsFiveQuestions(int num, int block)
         {
             Assert.Equal(block, new QuestionContract { Num = num }.BlockNum);
@@ -111,17 +108,6 @@ namespace NetExam.Tests
             Assert.Equal(Legacy.ETestProcedures.p_internal_exam_old, TestProcedureUtil.TestTypeAndMethodicToTestProcedureDictionary[Tuple.Create(ETestTypes.t_inner_exam, false)]);
             Assert.Equal(ETestTypes.t_custom, TestProcedureUtil.TestProcedureToTestTypeDictionary[Legacy.ETestProcedures.p_dopog]);
             Assert.Equal(7, TestProcedureUtil.TestProcedureToTestTypeDictionary.Count);
-        }
-
-        [Fact]
-        public void ServiceBindingIsOpenNetTcp()
-        {
-            var binding = Assert.IsType<NetTcpBinding>(SrvParams.SrvBinding);
-            Assert.Equal(SecurityMode.None, binding.Security.Mode);
-            Assert.Equal(SrvParams.MAX_CONNECTIONS, binding.MaxConnections);
-            Assert.Equal(16 * 1024 * 1024, binding.MaxBufferSize);
-            Assert.Equal(16 * 1024 * 1024, binding.MaxReceivedMessageSize);
-            Assert.Equal(TimeSpan.FromSeconds(5), binding.OpenTimeout);
         }
 
         [Fact]

@@ -21,11 +21,6 @@ namespace Forward.Toolkit.Extensions
             return source != null ? func(source) : fallback;
         }
 
-        public static TResult With<T, TResult>(this T source, Func<T, TResult> func) where T : class where TResult : class
-        {
-            return source != null ? func(source) : null;
-        }
-
         /// <summary>The source when it meets the condition, otherwise null.</summary>
         public static T If<T>(this T source, Func<T, bool> predicate) where T : class
         {

@@ -12,7 +12,6 @@ namespace Forward.Toolkit.Localization
 
         private string _resourceId;
         private string _defaultValue;
-        private object[] _formatArguments;
 
         protected LocalizableString()
         {
@@ -42,17 +41,9 @@ namespace Forward.Toolkit.Localization
             set { _resourceId = value; }
         }
 
-        /// <summary>Arguments put into the translated text's {0}, {1}... places.</summary>
-        public LocalizableString SetFormatArguments(params object[] arguments)
-        {
-            _formatArguments = arguments;
-            return this;
-        }
-
         public string ToString(ILocalizationService localizationService)
         {
-            var text = ToStringInternal(localizationService);
-            return _formatArguments == null || _formatArguments.Length == 0 ? text : string.Format(text, _formatArguments);
+            return ToStringInternal(localizationService);
         }
 
         internal virtual string ToStringInternal(ILocalizationService localizationService)
