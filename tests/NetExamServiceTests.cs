@@ -148,6 +148,15 @@ namespace NetExam.Tests
             Assert.False(_service.Initialize("20", "pc-evil"));
             Assert.False(_service.Initialize("21", "pc-evil"));
             NetExamClientManager.RemovePCBan("pc-evil");
+
+            // A new ban on a workstation whose old ban ran out counts from now.
+            NetExamClientManager.BanPC("pc-stale", TimeSpan.FromMilliseconds(10));
+            Thread.Sleep(600);
+            NetExamClientManager.BanPC("pc-stale", TimeSpan.FromMilliseconds(500));
+            Assert.False(_service.Initialize("22", "pc-stale"));
+
+            // A workstation without an identifier has no workstation ban to hold it back.
+            Assert.True(_service.Initialize("23", ""));
         }
 
         [Fact]

@@ -131,11 +131,11 @@ namespace NetExamService
 
       var key = GetBanKeyForPC(uniquePCIdentifier);
 
-      // Bans accumulate. An existing expiry is extended by banTime, otherwise the count starts
-      // from now. For example, a ban expiring at 10:05 plus 5 minutes expires at 10:10, even if it
-      // has already passed.
-      var dt = _banStorage.GetValueOrDefault(key, DateTime.Now).Add(banTime);
-      _banStorage[key] = dt;
+      // Bans accumulate. An active expiry is extended by banTime, otherwise the count starts
+      // from now. For example, a ban expiring at 10:05 plus 5 minutes expires at 10:10; one that
+      // has already passed counts from now.
+      var dt = _banStorage.GetValueOrDefault(key, DateTime.Now);
+      _banStorage[key] = (dt > DateTime.Now ? dt : DateTime.Now).Add(banTime);
     }
 
     /// <summary>
@@ -160,9 +160,8 @@ namespace NetExamService
         // Keyed by the raw client ID, with no prefix, and extended the same way as in BanPC.
         var dt = _banStorage
           .GetValueOrDefault(x.ID, DateTime.Now)
-          .Add(banTime)
           ;
-        _banStorage[x.ID] = dt;
+        _banStorage[x.ID] = (dt > DateTime.Now ? dt : DateTime.Now).Add(banTime);
       });
     }
 
@@ -174,9 +173,10 @@ namespace NetExamService
     {
       Log("RemoveBan: cli/uid:{0}", uniquePCIdentifier);
 
-      // A blank identifier gives a null key, and Remove throws on it.
+      // A blank identifier gives a null key: it has no ban to remove.
       var key = GetBanKeyForPC(uniquePCIdentifier);
-      _banStorage.Remove(key);
+      if ( key != null )
+        _banStorage.Remove(key);
     }
 
     /// <summary>
@@ -229,9 +229,9 @@ namespace NetExamService
 
       // Registration is refused while either the client-ID ban or the workstation ban has not
       // expired: the workstation ban is checked unless the client-ID ban is still active. A
-      // blank UniquePCIndentifier makes the second lookup throw.
+      // blank UniquePCIndentifier has no workstation ban.
       if ( (_banStorage.TryGetValue(client.ID, out var ban) && DateTime.Now <= ban) ||
-        _banStorage.TryGetValue(GetBanKeyForPC(client.UniquePCIndentifier), out ban) )
+        (GetBanKeyForPC(client.UniquePCIndentifier) is string pcKey && _banStorage.TryGetValue(pcKey, out ban)) )
       {
         // A ban still applies at exactly its expiry instant.
         if ( DateTime.Now <= ban )

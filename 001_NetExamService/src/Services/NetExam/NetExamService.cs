@@ -68,11 +68,11 @@ namespace NetExamService.Services.NetExam
         public List<ImageContract> GetImages(Guid sectionId, string id, bool bonusTicket)
         {
             var client = NetExamClientManager.GetClient(id);
-            var imagesForGet = (bonusTicket ? client.TicketBonus : client.Ticket).Return(
+            var imagesForGet = (bonusTicket ? client?.TicketBonus : client?.Ticket).Return(
                 t => t.Questions.Select(x => x.ImageId).ToArray(), 
                 default(Guid[]));
             return imagesForGet?.Length > 0
-                ? ImageAccessServiceManager.ImageAccessService.GetImages(client.Ticket.SectionId, imagesForGet)
+                ? ImageAccessServiceManager.ImageAccessService.GetImages(sectionId, imagesForGet)
                 : new List<ImageContract>();
         }
 
@@ -105,6 +105,9 @@ namespace NetExamService.Services.NetExam
         {
             // Получает объект хранения информации об учеииках.
             var client = NetExamClientManager.GetClient(id);
+            // В случае, если ученик не найден.
+            if (client == null)
+                return;
             // В случае, если ответ пришел на обычный билет.
             if (!isBonus) 
                 // Сохраняет ответ учиника.
@@ -120,15 +123,18 @@ namespace NetExamService.Services.NetExam
         public TicketContract GetBonusTicket(string id)
         {
             var client = NetExamClientManager.GetClient(id);
-            client.CreateNewBonusTicket();
-            return client.TicketBonus;
+            client?.CreateNewBonusTicket();
+            return client?.TicketBonus;
         }
 
         /// <inheritdoc />
         public void SendActiveBonusBlock(string id, List<int> blocks)
         {
-            NetExamClientManager.GetClient(id).Blocks = blocks;
-            NetExamClientManager.ExecuteOnClientUpdate(id);
+            NetExamClientManager.GetClient(id).Do(client =>
+            {
+                client.Blocks = blocks;
+                NetExamClientManager.ExecuteOnClientUpdate(id);
+            });
         }
 
         /// <inheritdoc />
@@ -147,6 +153,8 @@ namespace NetExamService.Services.NetExam
         public void SetViewQuestion(string id, Guid questionId, bool isBonus, bool value)
         {
             var client = NetExamClientManager.GetClient(id);
+            if (client == null)
+                return;
             (!isBonus
                 ? client.Ticket.Return(t => t.Questions.FirstOrDefault(q => q.Id == questionId), default(QuestionContract))
                 : client.TicketBonus.Return(t => t.Questions.FirstOrDefault(q => q.Id == questionId), default(QuestionContract)))
