@@ -234,7 +234,7 @@ namespace NetExamClient.NetExamSrvClient
 
         public string MainText => QuestionText;
 
-        public string AdditionalText => this.QuestionText;
+        public string AdditionalText => this.Comments;
 
         public ILessonItemContract LessonItem => null;
 

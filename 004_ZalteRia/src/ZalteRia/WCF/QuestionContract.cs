@@ -132,6 +132,12 @@ namespace ZalteRia.WCF
                     ExecutePropertyChanged("IsAnswered");
                     ExecutePropertyChanged("IsAnswerCorrect");
                 }
+                // The only selected answer was deselected: the question is no longer answered.
+                else if (!IsAnswered)
+                {
+                    ExecutePropertyChanged("IsAnswered");
+                    ExecutePropertyChanged("IsAnswerCorrect");
+                }
             }
         }
 
