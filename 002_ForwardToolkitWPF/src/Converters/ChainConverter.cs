@@ -32,8 +32,8 @@ namespace Forward.Toolkit.WPF.Converters
 
         public override object ConvertBack(object value, Type targetType, object parameter, CultureInfo culture)
         {
-            // ConvertBack runs the elements in the same order as Convert, not reversed.
-            foreach (var converter in this.Elements.ToList())
+            // ConvertBack undoes the elements in the reverse order of Convert.
+            foreach (var converter in Enumerable.Reverse(this.Elements.ToList()))
             {
                 value = converter.ConvertBack(value, targetType, parameter, culture);
             }

@@ -62,6 +62,11 @@ namespace Forward.Toolkit.WPF.Converters
                                     result = tracer.Value;
                                     hasChanged = true;
                                 }
+                                else
+                                {
+                                    // Unhooks the tracer that is not kept.
+                                    tracer.Dispose();
+                                }
                             }
                         }
 

@@ -55,9 +55,10 @@ namespace Forward.Toolkit.WPF.Services
 		/// <returns>True if a file was selected, false otherwise.</returns>
 		public bool	DetermineFile() 
 		{
-			// Only Multiselect and Filter reach the dialog. The other IFileSupport properties,
-			// such as Title and InitialDirectory, are kept but never applied here.
-			OpenFileDialog ofd		= new OpenFileDialog {Multiselect = IsMultiSelect, Filter = Filter};
+			// The caller's title, start folder, filter choice, file check and file name reach the
+			// dialog along with Multiselect and Filter.
+			OpenFileDialog ofd		= new OpenFileDialog {Multiselect = IsMultiSelect, Filter = Filter, Title = Title, InitialDirectory = InitialDirectory,
+				FilterIndex = FilterIndex, CheckFileExists = CheckFileExists, FileName = FileName};
 			// A null dialog result, as when the dialog closes without a choice, counts as cancel.
 			bool dialogOpened		= ofd.ShowDialog() ?? false;
 			if (dialogOpened)

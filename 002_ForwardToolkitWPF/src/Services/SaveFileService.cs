@@ -35,9 +35,10 @@ namespace Forward.Toolkit.WPF.Services
 		/// <returns>True if file was selected, false otherwise</returns>
 		public bool DetermineFile()
 		{
-			// Only Filter reaches the dialog. Title, InitialDirectory and the other IFileSupport
-			// properties are not passed on.
-			SaveFileDialog sfd		= new SaveFileDialog{Filter = Filter};
+			// The caller's title, start folder, filter choice, file check and file name reach the
+			// dialog along with Filter.
+			SaveFileDialog sfd		= new SaveFileDialog{Filter = Filter, Title = Title, InitialDirectory = InitialDirectory,
+				FilterIndex = FilterIndex, CheckFileExists = CheckFileExists, FileName = FileName};
 			bool dialogOpened		= sfd.ShowDialog() ?? false;
 			if (dialogOpened)
 			{

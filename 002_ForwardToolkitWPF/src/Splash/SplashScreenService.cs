@@ -201,9 +201,8 @@ namespace Forward.Toolkit.WPF.Splash
 		/// <value></value>
 		public Uri SplashImageUri
 		{
-			// Passing a null background URI to the constructor makes this getter throw, because
-			// new Uri rejects null.
-			get { return new Uri(_splashViewModel.BackgroundImageSourceUri); }
+			// Without a background URI, as after the parameterless constructor, there is no image.
+			get { return _splashViewModel.BackgroundImageSourceUri is string uri ? new Uri(uri) : null; }
 			// The new image is applied asynchronously on the splash dispatcher, so reading this
 			// property right after setting it can return the old value.
 			set { _splashViewModel.SetBackground(value); }

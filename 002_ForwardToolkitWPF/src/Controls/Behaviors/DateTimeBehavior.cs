@@ -139,8 +139,8 @@ namespace Forward.Toolkit.WPF.Controls.Behaviors
 
 		/// <summary>
 		/// Clamps the selected date to the display range, limited further to 1900-01-01 through
-		/// 2099-12-31 23:59:59. With BlackoutDatesInFuture, every day from tomorrow onward is
-		/// blacked out again on each change.
+		/// 2099-12-31 23:59:59. With BlackoutDatesInFuture, the range ends with today and every day
+		/// from tomorrow onward is blacked out again on each change, once the date is corrected.
 		/// </summary>
 		private static void DatePickerValueChanged(object sender, SelectionChangedEventArgs e)
 		{
@@ -156,10 +156,10 @@ namespace Forward.Toolkit.WPF.Controls.Behaviors
 							var tomorrow = DateTime.Today.Add(TimeSpan.FromDays(1));
 
 							x.BlackoutDates.Clear();
-							if (GetBlackoutDatesInFuture(x)) x.BlackoutDates.Add(new CalendarDateRange(tomorrow, DateTime.MaxValue));
 
 							var start = x.DisplayDateStart ?? DateTime.MinValue;
 							var end = x.DisplayDateEnd ?? DateTime.MaxValue;
+							if (GetBlackoutDatesInFuture(x) && end >= tomorrow) end = tomorrow.AddSeconds(-1);
 
 							if (start < _20CenturyStartDateTime)
 							{
@@ -203,6 +203,9 @@ namespace Forward.Toolkit.WPF.Controls.Behaviors
 									}
 								}
 							}
+
+							// Added after the correction: a blackout range may not hold the selected date.
+							if (GetBlackoutDatesInFuture(x)) x.BlackoutDates.Add(new CalendarDateRange(tomorrow, DateTime.MaxValue));
 						}
 						finally
 						{

@@ -38,6 +38,8 @@ namespace Forward.Toolkit.WPF.Controls.Behaviors
 					}
 					else
 					{
+						// Removed first, so a change between two results keeps one handler.
+						x.Click -= x_Click;
 						x.Click += x_Click;
 					}
 				});

@@ -39,6 +39,9 @@ namespace Forward.Toolkit.WPF.Controls.Behaviors
             {
                 if (binding != null)
                 {
+                    // A replaced binding's proxy is detached first, so the box keeps one subscription.
+                    if (GetProxy(passwordBox) != null)
+                        SetupListening(passwordBox, null);
                     // The proxy holds the bound value, because the box itself cannot be a binding
                     // target.
                     var proxy = new DependencyPropertyProxy<string>(passwordBox);

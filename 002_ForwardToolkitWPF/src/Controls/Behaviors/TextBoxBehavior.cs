@@ -96,6 +96,7 @@ namespace Forward.Toolkit.WPF.Controls.Behaviors
                             case InputRule.AnyCharacters:
                                 {
                                     x.PreviewKeyDown -= x_PreviewKeyDown;
+                                    x.PreviewTextInput -= PreviewTextInput;
                                     break;
                                 }
 
@@ -106,7 +107,8 @@ namespace Forward.Toolkit.WPF.Controls.Behaviors
                             case InputRule.MultipleWords:
                                 {
                                     // Removing before adding keeps one subscription when the rule
-                                    // is set repeatedly.
+                                    // is set repeatedly; the Float filter no longer applies.
+                                    x.PreviewTextInput -= PreviewTextInput;
                                     x.PreviewKeyDown -= x_PreviewKeyDown;
                                     x.PreviewKeyDown += x_PreviewKeyDown;
                                     break;
@@ -114,6 +116,7 @@ namespace Forward.Toolkit.WPF.Controls.Behaviors
 
                             case InputRule.Float:
                                 {
+                                    x.PreviewKeyDown -= x_PreviewKeyDown;
                                     x.PreviewTextInput -= PreviewTextInput;
                                     x.PreviewTextInput += PreviewTextInput;
                                     break;
@@ -193,13 +196,16 @@ namespace Forward.Toolkit.WPF.Controls.Behaviors
                                     break;
                                 case InputRule.SignedInteger:
                                     {
-                                        // A digit is accepted only when the text is empty, or when
-                                        // the caret is at 0 and either a selection will be
-                                        // replaced or the text doesn't start with '-' or '+'. For
-                                        // example, with "5" and the caret at 0, typing 3 is
+                                        // A minus is accepted only in the sign place: the text is
+                                        // empty, or the caret is at 0 and either a selection will
+                                        // be replaced or the text doesn't start with '-' or '+'. A
+                                        // digit is accepted there or anywhere after position 0.
+                                        // For example, with "5" and the caret at 0, typing 3 is
                                         // accepted, but with "-5" and the caret at 0 it is
                                         // rejected.
-                                        allowed = (x.Text.Length == 0 || (x.SelectionStart == 0 && (x.SelectionLength > 0 || (x.Text[0] != '-' && x.Text[0] != '+')))) && ((e.Key >= Key.NumPad0 && e.Key <= Key.NumPad9) || (e.KeyboardDevice.Modifiers & ModifierKeys.Shift) == 0 && (e.Key >= Key.D0 && e.Key <= Key.D9));
+                                        var signPlace = x.Text.Length == 0 || (x.SelectionStart == 0 && (x.SelectionLength > 0 || (x.Text[0] != '-' && x.Text[0] != '+')));
+                                        allowed = (signPlace || x.SelectionStart > 0) && ((e.Key >= Key.NumPad0 && e.Key <= Key.NumPad9) || (e.KeyboardDevice.Modifiers & ModifierKeys.Shift) == 0 && (e.Key >= Key.D0 && e.Key <= Key.D9))
+                                                  || signPlace && (e.Key == Key.Subtract || (e.KeyboardDevice.Modifiers & ModifierKeys.Shift) == 0 && e.Key == Key.OemMinus);
                                     }
                                     break;
                                 default:
@@ -241,7 +247,7 @@ namespace Forward.Toolkit.WPF.Controls.Behaviors
 
         private static bool IsCommandKey(KeyEventArgs e)
         {
-            return (e.Key == Key.Escape || e.Key == Key.Return || e.Key == Key.Left || e.Key == Key.Right || e.Key == Key.Up || e.Key == Key.Down || e.Key == Key.Home || e.Key == Key.End || e.Key == Key.Delete || e.Key == Key.Prior || e.Key == Key.Prior || e.Key == Key.Tab || e.Key == Key.NumLock || e.Key == Key.Capital) || e.Key == Key.Back;
+            return (e.Key == Key.Escape || e.Key == Key.Return || e.Key == Key.Left || e.Key == Key.Right || e.Key == Key.Up || e.Key == Key.Down || e.Key == Key.Home || e.Key == Key.End || e.Key == Key.Delete || e.Key == Key.Prior || e.Key == Key.Next || e.Key == Key.Tab || e.Key == Key.NumLock || e.Key == Key.Capital) || e.Key == Key.Back;
         }
 
         public static bool GetReplaceCommaWithDot(DependencyObject obj)
@@ -352,7 +358,8 @@ namespace Forward.Toolkit.WPF.Controls.Behaviors
             public MaskItem Next { get; private set; }
 
             /// <summary>
-            /// Parses the mask from its first character. An empty mask gives null.
+            /// Parses the mask from its first character, one item per token, linked through Next.
+            /// An empty mask gives null.
             /// </summary>
             public static MaskItem ParseInputMask(string mask)
             {
@@ -361,8 +368,8 @@ namespace Forward.Toolkit.WPF.Controls.Behaviors
             }
 
             /// <summary>
-            /// Each call consumes one token, or one bracketed group, from the enumerator and
-            /// returns null once the input is exhausted.
+            /// Each call consumes one token, or one bracketed group, from the enumerator, parses the
+            /// rest after it and returns null once the input is exhausted.
             /// </summary>
             private static MaskItem ParseInputMask(IEnumerator<char> c, MaskItem prev)
             {
@@ -459,15 +466,17 @@ namespace Forward.Toolkit.WPF.Controls.Behaviors
                             break;
                     }
 
-                    if (!closureFound)
+                    // Inside a group the next character belongs to the same item.
+                    if (!closureFound || !c.MoveNext())
                     {
                         break;
                     }
                 }
 
-                var mi = new MaskItem(null);
+                var mi = new MaskItem(keys.ToArray());
                 // When a previous item exists, it is linked to this one through Next.
                 prev.Do(x => x.Next = mi);
+                ParseInputMask(c, mi);
                 return mi;
             }
 
@@ -510,7 +519,7 @@ namespace Forward.Toolkit.WPF.Controls.Behaviors
 
             private static void AddAlphabetical(List<Key> keys)
             {
-                keys.AddJustUnique(Enumerable.Range((int)Key.A, 'Z' - 'A').Select(x => (Key)x));
+                keys.AddJustUnique(Enumerable.Range((int)Key.A, 'Z' - 'A' + 1).Select(x => (Key)x));
             }
 
             /// <summary>
@@ -532,8 +541,10 @@ namespace Forward.Toolkit.WPF.Controls.Behaviors
                     default:
                         {
                             Key key;
-                            // Other characters are parsed case-insensitively as a Key name, so 'a'
-                            // gives Key.A. A character that matches no name gives Key.None.
+                            // A digit gives its digit key. Other characters are parsed
+                            // case-insensitively as a Key name, so 'a' gives Key.A. A character
+                            // that matches no name gives Key.None.
+                            if (c >= '0' && c <= '9') return Key.D0 + (c - '0');
                             return Enum.TryParse(c.ToString(), true, out key) ? key : Key.None;
                         }
                 }

@@ -174,7 +174,7 @@ namespace Forward.Toolkit.WPF.Controls.Extensions
 		}
 
 		/// <summary>
-		/// On losing focus, moves the caret to index 1 with an empty selection.
+		/// On losing focus, moves the caret to the start with an empty selection.
 		/// </summary>
 		private static void Cbx_LostFocus(object sender, RoutedEventArgs e)
 		{
@@ -182,7 +182,7 @@ namespace Forward.Toolkit.WPF.Controls.Extensions
 				sender,
 				x => NullObject.Do(
 					x.Descendants<TextBox>().FirstOrDefault(t => t.Name == "PART_EditableTextBox"),
-					textBox => textBox.Select(1, 0)));
+					textBox => textBox.Select(0, 0)));
 		}
 
 		private static void OnMaxDropDownItemsPropertyChanged(DependencyObject obj, DependencyPropertyChangedEventArgs e)

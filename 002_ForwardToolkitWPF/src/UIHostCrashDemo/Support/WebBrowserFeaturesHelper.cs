@@ -86,10 +86,9 @@ namespace UIHostCrashDemo.Support
         {
             try
             {
-                // registry key under which these features should be stored
-                string featureControlRegKey = Environment.Is64BitProcess 
-                    ? $@"{root}\Software\Wow6432Node\Microsoft\Internet Explorer\Main\FeatureControl" 
-                    : $@"{root}\Software\Microsoft\Internet Explorer\Main\FeatureControl";
+                // registry key under which these features should be stored; the registry itself
+                // redirects a 32-bit process to its Wow6432Node view
+                string featureControlRegKey = $@"{root}\Software\Microsoft\Internet Explorer\Main\FeatureControl";
 
                 // Registry.SetValue creates missing keys and stores an int as a DWORD.
                 Registry.SetValue($@"{featureControlRegKey}\{featureName}", appName, featureValue);
