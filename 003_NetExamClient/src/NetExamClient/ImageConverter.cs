@@ -45,7 +45,7 @@ namespace NetExamClient
                 encoder.Frames.Add(BitmapFrame.Create(value as BitmapImage));                
                 
                 encoder.Save(stream);
-                return stream.GetBuffer();
+                return stream.ToArray();
             }
             return null;
         }

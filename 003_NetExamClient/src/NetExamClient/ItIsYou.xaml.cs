@@ -93,6 +93,13 @@ namespace NetExamClient
 
         private void BtnCancel_Click(object sender, RoutedEventArgs e)
         {
+            // Without session data there is nothing to decline: the default screen comes back.
+            if (Service.SrvClient.ClientInfo == null)
+            {
+                MainWindow.Current.ExecuteDefault();
+                return;
+            }
+
             ExecuteSendData(false);
         }
 

@@ -95,13 +95,14 @@ namespace NetExamClient
         /// <summary>
         /// Decrypted material is removed before the connection is closed, and IsClosing is set
         /// before SrvClient.Close so code reacting to the disconnect can tell it is expected.
-        /// Errors are ignored because the window is already gone.
+        /// Errors are ignored because the window is already gone; one while clearing still lets the
+        /// connection close.
         /// </summary>
         private void Window_Closed(object sender, EventArgs e)
         {
             try
             {
-                Shared.EncryptAndCompressUtility.ClearDecryptedDirs();                
+                try { Shared.EncryptAndCompressUtility.ClearDecryptedDirs(); } catch { }
                 MainWindow.IsClosing = true;                
                 NetExamClient.Service.SrvClient.Close();
             }

@@ -36,6 +36,7 @@ namespace NetExamClient
             }
 
             mw.tbText.Text = Msg;
+            mw.Title = Title;
             // Information hides Yes and No, and Question hides OK. Any other type leaves all three
             // buttons visible.
             switch (MsgType)
@@ -66,6 +67,7 @@ namespace NetExamClient
             }
 
             mw.tbText.Text = Msg;
+            mw.Title = Title;
             switch (MsgType)
             {
                 case MsgWindowType.Informaton:

@@ -18,7 +18,7 @@ namespace NetExamClient
             }
             if (SrvClient.ClientInfo.ShowErrors)
             {
-                if ((LessonPage.Current.QuestionsView.SelectedItem as QuestionContract)
+                if ((LessonPage.Current?.QuestionsView.SelectedItem as QuestionContract)
                     .Return(x => x.AnswerSent, false)) 
                     return true;
             }

@@ -73,6 +73,12 @@ namespace NetExamClient
             Task<byte[]>.Factory.StartNew(() => SrvClient.LoadImage(id))
                 .ContinueWith(r =>
                 {
+                    // The placeholder stays; the error goes to the log.
+                    if (r.IsFaulted)
+                    {
+                        Settings.ServiceSettings.LoggerWrite("LoadImage " + id + ": " + r.Exception.GetBaseException().Message);
+                        return;
+                    }
                     Image i = new Image();
                     i.Width = ig.Width;
                     i.Height = ig.Height;

@@ -57,16 +57,20 @@ namespace Shared
 
         public static byte[] DecryptAndDecompress(byte[] input)
         {
-            var output = new byte[input.Length];
+            byte[] output;
             using (var rmCrypto = new RijndaelManaged())
             {
                 using (var ms = new MemoryStream(input))
                 {
                     using (var decryptor = rmCrypto.CreateDecryptor(_key, _iv))
                     {
+                        // The reverse of EncryptAndCompress: decrypted, then unzipped.
                         using (var cryptoStream = new CryptoStream(ms, decryptor, CryptoStreamMode.Read))
+                        using (var gzs = new GZipStream(cryptoStream, CompressionMode.Decompress))
+                        using (var decompressedMs = new MemoryStream())
                         {
-                            cryptoStream.Read(output, 0, output.Length);
+                            gzs.CopyTo(decompressedMs);
+                            output = decompressedMs.ToArray();
                         }
                     }
                 }
@@ -140,6 +144,7 @@ namespace Shared
                 if (mutex != null)
                 {
                     mutex.ReleaseMutex();
+                    mutex.Dispose();
                 }
             }
         }
@@ -149,6 +154,10 @@ namespace Shared
         {
             foreach (string decryptedDir in _decryptedDirs.Keys)
             {
+                // Already cleared, or deleted from outside.
+                if (!Directory.Exists(decryptedDir))
+                    continue;
+
                 foreach (string file in Directory.EnumerateFiles(decryptedDir, "*.*", SearchOption.AllDirectories))
                 {
                     try

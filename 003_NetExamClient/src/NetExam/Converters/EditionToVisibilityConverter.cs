@@ -33,8 +33,8 @@ namespace NetExam.Converters
 
         /// <summary>
         /// ConverterParameter holds an edition name and "Inverted" or "NonInverted", split by one
-        /// comma, in either order. Null, empty, a part count other than two, or an unknown flag
-        /// word throws.
+        /// comma, in either order. Null, empty, a part count other than two, an unknown flag word
+        /// or no edition throws.
         /// </summary>
         private Tuple<ProductEdition, bool> GetConvertingParameters(string strToParse)
         {
@@ -88,8 +88,8 @@ namespace NetExam.Converters
                 }
             }
 
-            // Null when neither part parses as an edition.
-            return toReturn;
+            // Neither part parses as an edition.
+            return toReturn ?? throw new ArgumentException("IsEditionToVisibilityConverter: no edition in the parameter: " + strToParse);
         }
 
         public object ConvertBack(object value, Type targetType, object parameter, CultureInfo culture)

@@ -55,7 +55,8 @@ namespace NetExamClient.Controls
                 {
                     videoPlayer.Visibility = Visibility.Collapsed;
                     // Once the page has loaded, this handler turns off the context menu and text
-                    // selection in it.
+                    // selection in it; removed first, so it stays attached once.
+                    webArticle.LoadCompleted -= WebArticleOnLoadCompleted;
                     webArticle.LoadCompleted += WebArticleOnLoadCompleted;
 
                     DocUri = article.Text;
@@ -129,8 +130,10 @@ namespace NetExamClient.Controls
         public TheoryPreview()
         {
             InitializeComponent();
-            // Silent stops script error dialogs for every page this browser shows.
+            // Silent stops script error dialogs for every page this browser shows. The browser
+            // instance exists only once it navigates, so it is set again then.
             SuppressScriptErrors(webArticle, true);
+            webArticle.Navigated += (s, e) => SuppressScriptErrors(webArticle, true);
             BtnGoBack.Content = Forward.NetExam.Shared.Language.Instance.Get("StandartTheory.GoBack", "Вернуться к списку статей");
         }
         

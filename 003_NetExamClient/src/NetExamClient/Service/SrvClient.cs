@@ -87,13 +87,13 @@ namespace NetExamClient.Service
 					lock (_lock)
 					{
 						Thread.Sleep(500);
-						MainViewModel.Current.CurrentLessonKind = ClientInfo.LessonKind;
-						switch (ClientInfo.LessonKind)
+						MainViewModel.Current.CurrentLessonKind = clientInfo.LessonKind;
+						switch (clientInfo.LessonKind)
 						{
 							case LessonKind.Test:
-								MainViewModel.Current.LessonItemName = ClientInfo.LessonItemName;
-								MainViewModel.Current.SetTestKindText(ClientInfo.TestKindName, ClientInfo.CategoryName);
-								MainViewModel.Current.TestTypeText = ClientInfo.TestTypeName;
+								MainViewModel.Current.LessonItemName = clientInfo.LessonItemName;
+								MainViewModel.Current.SetTestKindText(clientInfo.TestKindName, clientInfo.CategoryName);
+								MainViewModel.Current.TestTypeText = clientInfo.TestTypeName;
 								MainWindow.Current.ExecuteStartLesson();
 								break;
 							case LessonKind.Theory:
@@ -111,19 +111,19 @@ namespace NetExamClient.Service
 				});
 				return;
 			}
-			// First registration or a different student. ClientInfo is stored before the UI work
-			// so that the lambda reads the new value.
+			// First registration or a different student. ClientInfo is stored before the UI work;
+			// the lambda reads the argument, which a connection check cannot clear meanwhile.
 			_clientInfo = clientInfo;
 			ServiceSettings.LoggerWrite("Новая регистрация :" + _clientInfo);
 			NetExamHelper.callFunctionFromThread(() =>
 			{
 				Thread.Sleep(500);
-				if (ClientInfo.LessonKind == LessonKind.Test)
+				if (clientInfo.LessonKind == LessonKind.Test)
 				{
-					MainViewModel.Current.SetTestKindText(ClientInfo.TestKindName, ClientInfo.CategoryName);
-					MainViewModel.Current.TestTypeText = ClientInfo.TestTypeName;
+					MainViewModel.Current.SetTestKindText(clientInfo.TestKindName, clientInfo.CategoryName);
+					MainViewModel.Current.TestTypeText = clientInfo.TestTypeName;
 				}
-				MainWindow.Current.ExecuteItIsYou(ClientInfo);
+				MainWindow.Current.ExecuteItIsYou(clientInfo);
 			});
 		}
 
@@ -283,12 +283,15 @@ namespace NetExamClient.Service
 
 		internal static void Close()
 		{
-			// Only an Opened client is closed. A faulted one is simply replaced by Connect.
+			// An Opened client is closed. A faulted one is aborted to release its channel before
+			// Connect replaces it.
 			if (IsOpen)
 			{
 				ServiceSettings.LoggerWrite("Закрытие клиента client.Close()");
 				_client.Close();
 			}
+			else if (IsFaulted)
+				_client.Abort();
 		}
 
 		#endregion
@@ -373,8 +376,8 @@ namespace NetExamClient.Service
 		}
 
 		/// <summary>
-		/// Returns true also when the connection is not open and nothing was sent. False only for
-		/// non-communication exceptions.
+		/// Returns true also when the connection is not open and nothing was sent. False for any
+		/// exception, so the answer is not taken as delivered.
 		/// </summary>
 		internal static bool SendAnswer(System.Collections.Generic.IEnumerable<AnswerContract> answers)
 		{
@@ -392,6 +395,7 @@ namespace NetExamClient.Service
 			catch (CommunicationException e)
 			{
 				MsgWindow.Show("Ошибка взаимодействия с сервером", "", MsgWindowType.Informaton);
+				return false;
 			}
 			catch (Exception ex)
 			{
@@ -409,7 +413,7 @@ namespace NetExamClient.Service
 			{
 				if (ValidateConnection())
 				{
-					ServiceSettings.LoggerWrite($"SendActiveBlocks({ServiceSettings.Current.WorkPlaceNum}, {LessonUtility.BonusBlocks.ToArray()}) - попытка");
+					ServiceSettings.LoggerWrite($"SendActiveBlocks({ServiceSettings.Current.WorkPlaceNum}, {string.Join(", ", LessonUtility.BonusBlocks)}) - попытка");
 						(_client).SendActiveBonusBlock(ServiceSettings.Current.WorkPlaceNum.ToString(),
 							LessonUtility.BonusBlocks);
 					ServiceSettings.LoggerWrite("SendActiveBlocks - успешно");
