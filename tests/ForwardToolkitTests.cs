@@ -113,6 +113,11 @@ namespace NetExam.Tests
             Assert.Equal(1, events[2].OldItems[0]);
             Assert.Equal(1, events[3].OldStartingIndex);
             Assert.Equal(new[] { "Item[]", "Count" }, properties.Take(2));
+
+            list.Add(1);
+            list.Insert(0, 0);
+            Assert.Equal(new[] { 0, 1 }, list);
+            Assert.Equal(0, events.Last().NewStartingIndex);
         }
 
         [Fact]
@@ -140,6 +145,8 @@ namespace NetExam.Tests
             Assert.False(dict.ContainsKey("two"));
             Assert.Equal(7, dict.GetExistingOrAdd("seven", () => 7));
             Assert.Equal(7, dict["seven"]);
+            dict["zero"] = 0;
+            Assert.Equal(0, dict.GetExistingOrAdd("zero", () => 9));
         }
 
         private enum Colour
@@ -153,6 +160,7 @@ namespace NetExam.Tests
             Assert.Equal("Colour.Red", Colour.Red.GetDisplayName().ResourceID);
             Assert.Equal("Red", Colour.Red.GetDisplayName("").ResourceID);
             Assert.Equal("Paint.Red", Colour.Red.GetDisplayName("Paint").ResourceID);
+            Assert.Equal("Colour.5", ((Colour)5).GetDisplayName().ResourceID);
             Assert.Equal("Paint.<none>", ((Enum)null).GetDisplayName("Paint").ResourceID);
             Assert.Same(LocalizableString.Empty, ((Enum)null).GetDisplayName());
         }

@@ -32,7 +32,7 @@ namespace Forward.Toolkit.Collections
         public void Insert(int index, T item)
         {
             _container.Insert(index, item);
-            OnCollectionChanged(NotifyCollectionChangedAction.Add, item);
+            OnCollectionChanged(NotifyCollectionChangedAction.Add, item, index: index);
         }
 
         public void RemoveAt(int index)
@@ -148,7 +148,7 @@ namespace Forward.Toolkit.Collections
             switch (type)
             {
                 case NotifyCollectionChangedAction.Add:
-                    return new NotifyCollectionChangedEventArgs(type, obj);
+                    return new NotifyCollectionChangedEventArgs(type, obj, index);
                 case NotifyCollectionChangedAction.Remove:
                     return new NotifyCollectionChangedEventArgs(type, obj, index);
                 case NotifyCollectionChangedAction.Reset:

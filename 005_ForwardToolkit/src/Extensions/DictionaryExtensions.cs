@@ -17,10 +17,9 @@ namespace Forward.Toolkit.Extensions
         /// <returns>一个新的字典实例。</returns>
         public static Dictionary<TKey, TValue> Clone<TKey, TValue>(this Dictionary<TKey, TValue> dict)
         {
-            // Builds a new dictionary with the default key comparer, not the source's comparer;
-            // values are shared, not deep-copied. Duplicate keys cannot arise because the source
-            // keys are already unique.
-            return dict.Select(t => t).ToDictionary(t => t.Key, t => t.Value);
+            // Builds a new dictionary with the source's key comparer; values are shared, not
+            // deep-copied. Duplicate keys cannot arise because the source keys are already unique.
+            return dict.Select(t => t).ToDictionary(t => t.Key, t => t.Value, dict.Comparer);
         }
 
         /// <summary>根据指定的键获取其相应的值，如果键不存在，则返回提供的默认值。</summary>
@@ -55,25 +54,14 @@ namespace Forward.Toolkit.Extensions
         /// <returns>当找到指定的键时，返回其相应的值；否则返回通过指定的值工厂构造的新的值。</returns>
         public static TValue GetExistingOrAdd<TKey, TValue>(this Dictionary<TKey, TValue> dict, TKey key, System.Func<TValue> valueFactory)
         {
-            var value = dict.Return(t =>
-                                    {
-                                        TValue oldValue;
-                                        if (t.TryGetValue(key, out oldValue))
-                                        {
-                                            return oldValue;
-                                        }
+            var value = default(TValue);
+            var found = dict.Return(t => t.TryGetValue(key, out value), false);
 
-                                        return default(TValue);
-                                    }, default(TValue));
-
-            // A stored value equal to default(TValue), such as null or 0, counts as missing: the
-            // factory runs and its result replaces the stored value. For example, a key mapped to
-            // 0 in an int dictionary is overwritten.
-            if (Equals(value, default(TValue)))
+            // Only a missing key runs the factory; a stored value equal to default(TValue), such
+            // as null or 0, is returned as it is.
+            if (!found)
             {
                 var newValue = valueFactory();
-                // The indexer is used rather than Add, so a key already holding the default value
-                // is overwritten without an exception.
                 dict[key] = newValue;
                 return newValue;
             }
@@ -91,7 +79,7 @@ namespace Forward.Toolkit.Extensions
         public static TValue GetExistingOrAdd<TKey, TValue>(this Dictionary<TKey, TValue> dict, TKey key, TValue value)
         {
             // The given value is captured in the closure, so it is used only when the key is
-            // missing or holds the default value.
+            // missing.
             return dict.GetExistingOrAdd(key, () => value);
         }
 

@@ -26,11 +26,11 @@ namespace Forward.Toolkit.Extensions
             }
 
             var type      = value.GetType();
-            // A value that matches no declared member, such as a combined flags value, gives a
-            // null name here, and GetField then has nothing valid to look up.
-            var valueName = Enum.GetName(type, value);
+            // A value that matches no declared member, such as a combined flags value, has no
+            // name and no field: its text, such as "Red, Blue" or "5", stands in the key.
+            var valueName = Enum.GetName(type, value) ?? value.ToString();
             var field     = type.GetField(valueName);
-            var attribute = field.GetCustomAttributes<DisplayNameAttribute>(true).FirstOrDefault();
+            var attribute = field?.GetCustomAttributes<DisplayNameAttribute>(true).FirstOrDefault();
             // A DisplayNameAttribute on the member replaces the member name in the key; members
             // without one keep their declared name.
             attribute.Do(x => { valueName = x.DisplayName; });

@@ -117,7 +117,9 @@ namespace Forward.Toolkit.Localization
 
 			string defaultLanguage = GetDefaultLanguageFromXml(doc);
 
-			TrySetDefaultLanguage(defaultLanguage);
+			// A file that names no default keeps the default chosen by an earlier file.
+			if (!string.IsNullOrEmpty(defaultLanguage) || string.IsNullOrEmpty(DefaultLanguageShortName))
+				TrySetDefaultLanguage(defaultLanguage);
 		}
 		private void OnCurrentLanguageChanged()
 		{
@@ -194,7 +196,7 @@ namespace Forward.Toolkit.Localization
 		public IEnumerable<string> GetAvailableIdList()
 		{
 			var idList = _languages.Values.Select(language => language.Data)
-				.Select(data => data.Keys.AsEnumerable())
+				.Select(data => data?.Keys.AsEnumerable() ?? Enumerable.Empty<string>())
 				.Aggregate((result, current) => result.Union(current));
 
 			return idList;
@@ -252,7 +254,7 @@ namespace Forward.Toolkit.Localization
 
 		public IEnumerable<KeyValuePair<string, string>> GetCategory(string category)
 		{
-			return _activeLanguage.Data.CollectCategory(category);
+			return _activeLanguage.Data?.CollectCategory(category) ?? Enumerable.Empty<KeyValuePair<string, string>>();
 		}
 
 		public object SyncRoot => _syncRoot;
