@@ -38,8 +38,17 @@ namespace NetExam.Tests
             Assert.Contains("<add key=\"NoValue\" value=\"42\" />", File.ReadAllText(path));
         }
 
+        [Fact]
+        public void MissingKeyIsAdded()
+        {
+            var path = WriteConfig();
+            Assert.Equal(0, ProgramRunner.Run("SaveAppConfig.exe", "-p", path, "-k", "Missing", "-v", "x"));
+            var text = File.ReadAllText(path);
+            Assert.Contains("<add key=\"Missing\" value=\"x\" />", text);
+            Assert.Contains("<add key=\"Server\" value=\"old\" />", text);
+        }
+
         [Theory]
-        [InlineData("-k", "Missing", "-v", "x")]
         [InlineData("-k", "Server")]
         public void FailureExitsOneAndLeavesTheFile(params string[] args)
         {

@@ -86,6 +86,19 @@ namespace SaveAppConfig
                                             }
                                         }
                                     }
+
+                                    // A key that the section does not hold yet is added to it.
+                                    var xAdd = xDoc.CreateElement("add");
+                                    xAdd.SetAttribute("key", options.Key);
+                                    xAdd.SetAttribute("value", options.Value);
+                                    node.AppendChild(xAdd);
+                                    using (var fileStream = File.Create(options.Path))
+                                    {
+                                        xDoc.Save(fileStream);
+                                        Logger.Info("Success");
+                                        success = true;
+                                        return;
+                                    }
                                 }
                             }
                     });
@@ -96,7 +109,7 @@ namespace SaveAppConfig
             }
 
             // Reaching here without success covers a missing file, bad XML, failed parsing, and an
-            // absent appSettings section or key; none of these add a key.
+            // absent appSettings section; none of these add a key.
             if (success)
                 return;
 
