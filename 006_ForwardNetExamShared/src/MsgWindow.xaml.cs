@@ -33,6 +33,7 @@ namespace Forward.NetExam.Shared
       }
 
       msgWin.tbText.Text = msg;
+      msgWin.Title = title;
 
       // Yes/No and OK share the bottom grid row, so the unused set is hidden to avoid overlapping
       // buttons.
@@ -54,7 +55,7 @@ namespace Forward.NetExam.Shared
 
     public static bool? Show(Window owner, LocalizableString text, LocalizableString title = null, MsgWindowType msgType = MsgWindowType.Informaton)
     {
-      // The title is passed through to the string overload, which does not apply it to the window.
+      // The title is passed through to the string overload, which applies it to the window.
       return Show(owner, text.ToString(), title == null ? "" : title.ToString(), msgType);
 
     }
