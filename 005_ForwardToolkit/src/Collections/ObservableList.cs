@@ -148,7 +148,6 @@ namespace Forward.Toolkit.Collections
             switch (type)
             {
                 case NotifyCollectionChangedAction.Add:
-                    return new NotifyCollectionChangedEventArgs(type, obj, index);
                 case NotifyCollectionChangedAction.Remove:
                     return new NotifyCollectionChangedEventArgs(type, obj, index);
                 case NotifyCollectionChangedAction.Reset:
