@@ -136,8 +136,8 @@ namespace NetExamClient
                     LessonPage.Current.Abort();
                 }
                 
-                // If the server rejects the Idle status, the method stops here, leaving the old
-                // page in the frame and any video player window open.
+                // SetClientStatus fails only after it has called ExecuteDefault itself with the
+                // error message, which has reset the screen already; stopping here keeps it.
                 if (SrvClient.IsOpen && !SrvClient.SetClientStatus(ClientTestiongStatus.None)) return;
                 // Only the first VideoPlayerWindow found is closed; closing inside the loop is
                 // safe only because the break leaves the enumeration at once.

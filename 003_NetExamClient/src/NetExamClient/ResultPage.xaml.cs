@@ -113,6 +113,12 @@ namespace NetExamClient
                                 tbResult.Text = Forward.NetExam.Shared.Language.Instance.Get("ResultPage.NotConsidered", "без оценки");
                                 Service.SrvClient.WithoutMark = true;
                             }
+                            else
+                            {
+                                tbFactor.Text = Forward.NetExam.Shared.Language.Instance.Get("ResultPage.TimeOut", "Закончилось отведенное для ответов время.");
+                                tbResult.Text = Forward.NetExam.Shared.Language.Instance.Get("ResultPage.Undone", "не сдан");
+                                Service.SrvClient.WithoutMark = false;
+                            }
                         }
                         else if (Service.SrvClient.ClientInfo.ErrorCount != null)
                         {
