@@ -1,5 +1,5 @@
 using System;
-using System.ComponentModel;
+using System.ComponentModel.DataAnnotations;
 using System.Linq;
 using System.Reflection;
 using Forward.Toolkit.Localization;
@@ -30,10 +30,10 @@ namespace Forward.Toolkit.Extensions
             // name and no field: its text, such as "Red, Blue" or "5", stands in the key.
             var valueName = Enum.GetName(type, value) ?? value.ToString();
             var field     = type.GetField(valueName);
-            var attribute = field?.GetCustomAttributes<DisplayNameAttribute>(true).FirstOrDefault();
-            // A DisplayNameAttribute on the member replaces the member name in the key; members
-            // without one keep their declared name.
-            attribute.Do(x => { valueName = x.DisplayName; });
+            var attribute = field?.GetCustomAttributes<DisplayAttribute>(true).FirstOrDefault();
+            // A DisplayAttribute with a Name on the member replaces the member name in the key;
+            // members without one keep their declared name.
+            attribute.Do(x => { valueName = x.Name ?? valueName; });
 
             // Null and empty are treated differently: null prefixes the type name, empty gives no
             // prefix, and any other text is joined with a dot, such as "Color.Red".
