@@ -48,16 +48,11 @@ namespace NetExam.Tests
             Assert.Contains("<add key=\"Server\" value=\"old\" />", text);
         }
 
-        [Theory]
-        [InlineData("-k", "Server")]
-        public void FailureExitsOneAndLeavesTheFile(params string[] args)
+        [Fact]
+        public void FailureExitsOneAndLeavesTheFile()
         {
             var path = WriteConfig();
-            var all = new string[args.Length + 2];
-            all[0] = "-p";
-            all[1] = path;
-            args.CopyTo(all, 2);
-            Assert.Equal(1, ProgramRunner.Run("SaveAppConfig.exe", all));
+            Assert.Equal(1, ProgramRunner.Run("SaveAppConfig.exe", "-p", path, "-k", "Server"));
             Assert.Equal(Config, File.ReadAllText(path));
         }
 
