@@ -11,8 +11,8 @@ namespace NetExamService
     /// <summary>
     /// Представляет делегат обработчика события запроса клиентом билета.
     /// </summary>
-    /// <param name="clinet">Объект хранения информации об учениках.</param>
-    public delegate void ClientGetNewTicket(NetExamClient clinet);
+    /// <param name="client">Объект хранения информации об учениках.</param>
+    public delegate void ClientGetNewTicket(NetExamClient client);
 
     /// <summary>
     /// Представляет делегат обработчика события отключения клиента.

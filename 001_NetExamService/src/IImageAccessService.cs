@@ -1,4 +1,3 @@
-using NetExamService.Services.NetExam;
 using ZalteRia.WCF;
 using System;
 using System.Collections.Generic;

@@ -1,8 +1,3 @@
-using System.ServiceModel;
-using System.Security.Principal;
-using System.ServiceModel.Description;
-using Forward.NetExam.Common;
-
 namespace NetExamService
 {
   /// <summary>

@@ -220,7 +220,7 @@ namespace NetExamService
     public List<int> Blocks
     {
       get => m_blocks;
-      // Passes false because UpdateProperty presumably already announces Blocks itself.
+      // Passes false because UpdateProperty already announces Blocks itself.
       set => UpdateProperty(() => Blocks, ref m_blocks, value, () => OnBlocksChanged(false));
     }
     private List<int> m_blocks;
@@ -266,12 +266,12 @@ namespace NetExamService
       if ( Blocks == null || TicketBonus == null )
         return null;
 
-      var l = TicketBonus.Questions
+      var selected = TicketBonus.Questions
         .Where(q => Blocks.Contains(q.BlockNum))
         .OrderBy(q => q.Num)
         .ToList();
 
-      if ( !l.Any() )
+      if ( !selected.Any() )
         return null;
 
       var result = new ObservableCollection<QuestionContract>();
@@ -281,8 +281,7 @@ namespace NetExamService
       // number only the first is kept.
       for ( int i = 1; i <= 20; i++ )
       {
-        var t = l.FirstOrDefault(b => b.Num == i) ?? new QuestionContract() { Num = i };
-        result.Add(t);
+        result.Add(selected.FirstOrDefault(b => b.Num == i) ?? new QuestionContract() { Num = i });
       }
       return result;
     }
@@ -312,7 +311,7 @@ namespace NetExamService
     /// <summary>
     /// Работает ли пользователь с системой
     /// </summary>
-    public bool IsInteracting => (int)m_clientTestingStatus != (int)ClientTestingStatus.None;
+    public bool IsInteracting => m_clientTestingStatus != ClientTestingStatus.None;
 
     /// <summary>
     /// Отключить клиента от сервиса
@@ -345,7 +344,7 @@ namespace NetExamService
     /// <summary>
     /// Клиент явно попросил определённый билет
     /// </summary>
-    public bool ExcplicitTicket { get; set; } = false;
+    public bool ExcplicitTicket { get; set; }
 
     /// <summary>
     /// Создать новый билет для бонуса

@@ -8,13 +8,13 @@ using Forward.Toolkit.Extensions;
 
 using ZalteRia;
 using ZalteRia.WCF;
-using static  ZalteRia.NLoggerWrapper;
+using static ZalteRia.NLoggerWrapper;
 
 namespace NetExamService
 {
   /// <summary>
   /// Static registry of workstation clients and bans. Client lookups ignore case, but ban keys are
-  /// compared case-sensitively. Only the write in Initalize takes a lock on _clients.
+  /// compared case-sensitively. Only the write in Initialize takes a lock on _clients.
   /// </summary>
   public static class NetExamClientManager
   {
@@ -67,9 +67,9 @@ namespace NetExamService
     /// <summary>
     /// Выполнить метод - запрошено создание билета
     /// </summary>
-    internal static void ExecuteOnClientGetNewTicket(NetExamClient clinet)
+    internal static void ExecuteOnClientGetNewTicket(NetExamClient client)
     {
-      OnClientGetNewTicket.InvokeSafe(clinet);
+      OnClientGetNewTicket.InvokeSafe(client);
     }
 
     /// <summary>
@@ -158,9 +158,7 @@ namespace NetExamService
       client.Do(x =>
       {
         // Keyed by the raw client ID, with no prefix, and extended the same way as in BanPC.
-        var dt = _banStorage
-          .GetValueOrDefault(x.ID, DateTime.Now)
-          ;
+        var dt = _banStorage.GetValueOrDefault(x.ID, DateTime.Now);
         _banStorage[x.ID] = (dt > DateTime.Now ? dt : DateTime.Now).Add(banTime);
       });
     }
@@ -201,9 +199,9 @@ namespace NetExamService
     /// </summary>
     /// <param name="client">Клиент</param>
     /// <returns>False - если достиг лимита или клиент уже зарегестрирован</returns>
-    internal static bool Initalize(NetExamClient client)
+    internal static bool Initialize(NetExamClient client)
     {
-      Log("Initalize: cli{0}", client.ID);
+      Log("Initialize: cli{0}", client.ID);
 
       // The ID must be an integer. It serves as the seat number, checked against the range below.
       if ( !int.TryParse(client.ID, out var num) )
@@ -222,7 +220,7 @@ namespace NetExamService
       {
         if ( cli.IsOpened )
         {
-          Log("Initalize: cli{0} already registered", client.ID);
+          Log("Initialize: cli{0} already registered", client.ID);
           return false;
         }
       }
@@ -236,7 +234,7 @@ namespace NetExamService
         // A ban still applies at exactly its expiry instant.
         if ( DateTime.Now <= ban )
         {
-          Log("Initalize: cli{0} already registered", client.ID);
+          Log("Initialize: cli{0} already registered", client.ID);
           return false;
         }
       }
@@ -296,7 +294,7 @@ namespace NetExamService
     {
       // Do skips an unknown id, so ResetTimer does nothing for it.
       _clients
-        .GetValueOrDefault(id, (NetExamClient)null)
+        .GetValueOrDefault(id)
         .Do(x => x.ResetTimeout());
     }
 
@@ -306,7 +304,7 @@ namespace NetExamService
     /// <param name="id">Идентификатор клиента</param>
     public static NetExamClient GetClient(string id)
     {
-      return _clients.GetValueOrDefault(id, (NetExamClient)null);
+      return _clients.GetValueOrDefault(id);
     }
 
 

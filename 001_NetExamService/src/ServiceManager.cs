@@ -78,7 +78,7 @@ namespace NetExamService
             try
             {
                 // Получает метод-фабрику для создания сервиса, если он есть.
-                var method = type.GetMethod("Create", System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.Static);
+                var method = type.GetMethod("Create", BindingFlags.Public | BindingFlags.Static);
                 // В случае, если узла создает сервис через метод-фабрику.
                 host = (ServiceHost?)(method == null
                     ? Activator.CreateInstance(type)

@@ -6,7 +6,6 @@ using System;
 using System.Collections.Generic;
 using System.Configuration;
 using System.Linq;
-using System.Runtime.CompilerServices;
 using System.ServiceModel;
 
 namespace NetExamService.Services.NetExam
@@ -42,7 +41,7 @@ namespace NetExamService.Services.NetExam
                     s_errorMessage = "Клиент {0} в NetExamClientManager.Clients отсутствует";
             }
             // Инициализирует клиента в менеджере клиентов.
-            return NetExamClientManager.Initalize(new NetExamClient(computerName, pcUniqueId));
+            return NetExamClientManager.Initialize(new NetExamClient(computerName, pcUniqueId));
         }
 
         #endregion
@@ -69,8 +68,7 @@ namespace NetExamService.Services.NetExam
         {
             var client = NetExamClientManager.GetClient(id);
             var imagesForGet = (bonusTicket ? client?.TicketBonus : client?.Ticket).Return(
-                t => t.Questions.Select(x => x.ImageId).ToArray(), 
-                default(Guid[]));
+                t => t.Questions.Select(x => x.ImageId).ToArray());
             return imagesForGet?.Length > 0
                 ? ImageAccessServiceManager.ImageAccessService.GetImages(sectionId, imagesForGet)
                 : new List<ImageContract>();
@@ -81,8 +79,7 @@ namespace NetExamService.Services.NetExam
             var client = NetExamClientManager.GetClient(id);
             return client != null
                  ? (bonusTicket ? client.TicketBonus : client.Ticket).Return(
-                     t => t.Questions.Select(x => x.ImageId).ToList(), 
-                     default(List<Guid>))
+                     t => t.Questions.Select(x => x.ImageId).ToList())
                  : new List<Guid>();
         }
 
@@ -156,8 +153,8 @@ namespace NetExamService.Services.NetExam
             if (client == null)
                 return;
             (!isBonus
-                ? client.Ticket.Return(t => t.Questions.FirstOrDefault(q => q.Id == questionId), default(QuestionContract))
-                : client.TicketBonus.Return(t => t.Questions.FirstOrDefault(q => q.Id == questionId), default(QuestionContract)))
+                ? client.Ticket.Return(t => t.Questions.FirstOrDefault(q => q.Id == questionId))
+                : client.TicketBonus.Return(t => t.Questions.FirstOrDefault(q => q.Id == questionId)))
             .Do(question =>
             {
                 question.IsViewNow = value;
