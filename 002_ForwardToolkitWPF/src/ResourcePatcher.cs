@@ -23,10 +23,10 @@ namespace Forward.Toolkit.WPF
 
 
 		/// <summary>
-		/// Adds the reource package to the calling WPF application.
+		/// Adds the resource package to the calling WPF application.
 		/// </summary>
 		[MethodImpl(MethodImplOptions.Synchronized)]
-		public static void AddReourcsesToApplication()
+		public static void AddResourcesToApplication()
 		{
 			// Validate against re-patching resources
 			if (

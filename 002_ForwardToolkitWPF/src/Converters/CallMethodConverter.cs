@@ -45,13 +45,12 @@ namespace Forward.Toolkit.WPF.Converters
                 throw new MissingMethodException();
             }
 
-            value = methodToCall(value);
-            return value;
+            return methodToCall(value);
         }
 
-        private Func<object, object> GetConverterFromString(object value, CultureInfo culture, string x)
+        private Func<object, object> GetConverterFromString(object value, CultureInfo culture, string text)
         {
-            var parameterParts = x.Tokenize('|').ToList();
+            var parameterParts = text.Tokenize('|').ToList();
             if (!parameterParts.Any())
             {
                 throw new FormatException();
@@ -85,10 +84,9 @@ namespace Forward.Toolkit.WPF.Converters
             }
 
             // Keys are matched case-insensitively; a repeated key throws from ToDictionary.
-            var unnamedArgs = assemblyAndArgs.ToDictionary(t => t.First(), t => t.Last(), StringComparer.CurrentCultureIgnoreCase);
-            var assemblyName = unnamedArgs.GetValueOrDefault("assembly");
-            args = unnamedArgs.GetValueOrDefault("args");
-            var useDefaults = unnamedArgs.GetValueOrDefault("useDefaults");
+            var options = assemblyAndArgs.ToDictionary(t => t.First(), t => t.Last(), StringComparer.CurrentCultureIgnoreCase);
+            var assemblyName = options.GetValueOrDefault("assembly");
+            args = options.GetValueOrDefault("args");
             var hasAssembly = !string.IsNullOrWhiteSpace(assemblyName);
             var hasNamespace = method.Groups["namespace"].Success;
             var finalType = "";
@@ -121,8 +119,7 @@ namespace Forward.Toolkit.WPF.Converters
             }
 
             // Throws instead of returning null when the type cannot be found.
-            var type = Type.GetType(finalType, true);
-            return type;
+            return Type.GetType(finalType, true);
         }
 
         private Func<object, object> GetMethodByArgs(IEnumerable<MethodInfo> suitableMethods, string args, CultureInfo culture)
@@ -133,17 +130,17 @@ namespace Forward.Toolkit.WPF.Converters
             suitableMethods = suitableMethods.Where(
                 t =>
                 {
-                    var parameterInfo = t.GetParameters().Length;
+                    var parameterCount = t.GetParameters().Length;
                     if (t.IsStatic)
                     {
                         // A static method with one parameter also qualifies, since a call without
                         // arguments passes the converter value alone.
-                        if (parameterInfo == arguments.Length || parameterInfo == 1)
+                        if (parameterCount == arguments.Length || parameterCount == 1)
                         {
                             return true;
                         }
                     }
-                    else if (parameterInfo == arguments.Length)
+                    else if (parameterCount == arguments.Length)
                     {
                         return true;
                     }

@@ -35,7 +35,7 @@ namespace Forward.Toolkit.WPF.Converters
 
                     // The second value is cast straight to ComboBox and dereferenced, so it must
                     // be the ComboBox itself.
-                    var cb = (values[1]) as ComboBox;
+                    var cb = values[1] as ComboBox;
                     var memberPath = cb.DisplayMemberPath;
                     var itemStringFormat = cb.ItemStringFormat;
 

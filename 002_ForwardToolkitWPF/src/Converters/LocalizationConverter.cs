@@ -19,8 +19,7 @@ namespace Forward.Toolkit.WPF.Converters
             }
 
             // The value's own text is kept as the fallback when the key has no translation.
-            var localizableString = LocalizableString.Create(key, defaultText);
-            return localizableString;
+            return LocalizableString.Create(key, defaultText);
         }
     }
 }

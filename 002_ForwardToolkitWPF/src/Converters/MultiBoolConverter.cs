@@ -14,9 +14,9 @@ namespace Forward.Toolkit.WPF.Converters
         public virtual object Convert(object[] values, Type targetType, object parameter, System.Globalization.CultureInfo culture)
         {
             // The parameter must be non-null; e.g. "ao" with values a,b,c gives (a AND b) OR c.
-            var operandString = parameter.ToString();
+            var operations = parameter.ToString();
             // A wrong operator count, or any non-bool value, yields false rather than an error.
-            if (operandString.Length != (values.Length - 1)) return false;
+            if (operations.Length != (values.Length - 1)) return false;
 
             var first = values.First();
             if (!(first is bool)) return false;
@@ -27,10 +27,10 @@ namespace Forward.Toolkit.WPF.Converters
                 var val = values[i + 1];
                 if (!(val is bool)) return false;
 
-                var operand = operandString[i];
+                var operation = operations[i];
                 // Letters other than a/o leave the running result unchanged for that step.
-                if (char.ToLower(operand) == 'a') result = result && (bool)val;
-                else if (char.ToLower(operand) == 'o') result = result || (bool)val;
+                if (char.ToLower(operation) == 'a') result = result && (bool)val;
+                else if (char.ToLower(operation) == 'o') result = result || (bool)val;
             }
 
             return result;

@@ -70,13 +70,13 @@ namespace Forward.Toolkit.WPF.Controls.Behaviors
 
 		private static void ListBoxBehavior_CollectionChanged(object sender, System.Collections.Specialized.NotifyCollectionChangedEventArgs e)
 		{
-			var itemCollection = GetUIContainer(sender as ItemCollection);
+			var listBox = GetUIContainer(sender as ItemCollection);
 
 			// Only Add actions scroll. Resets, removals and moves are ignored.
 			if (e.Action == System.Collections.Specialized.NotifyCollectionChangedAction.Add)
 			{
 				NullObject.Do(
-					itemCollection.Descendants<ScrollViewer>().FirstOrDefault(),
+					listBox.Descendants<ScrollViewer>().FirstOrDefault(),
 					x => x.ScrollToEnd());
 			}
 		}

@@ -105,11 +105,11 @@ namespace UIHostCrashDemo.Support
         /// </summary>
         static int GetEmbeddedVersion()
         {
-            var brovser = GetBrowserVersion();
-            if (brovser > 9)
-                return brovser * 1000 + 1;
-            if (brovser > 7)
-                return brovser * 1111;
+            var browser = GetBrowserVersion();
+            if (browser > 9)
+                return browser * 1000 + 1;
+            if (browser > 7)
+                return browser * 1111;
             return 7000;
         }
 
@@ -122,7 +122,7 @@ namespace UIHostCrashDemo.Support
             var version = 0;
             foreach (var name in names)
             {
-                var value = Microsoft.Win32.Registry.GetValue(
+                var value = Registry.GetValue(
                     @"HKEY_LOCAL_MACHINE\SOFTWARE\Microsoft\Internet Explorer", name, "0");
                 var ver = Convert.ToString(value);
                 var p = ver.IndexOf('.');
