@@ -36,8 +36,8 @@ namespace NetExamClient
         {
             // Makes the executable's folder the working directory, so relative file paths resolve
             // there whatever folder the client was launched from.
-            var clientFolderSettings = System.Reflection.Assembly.GetExecutingAssembly().Location;
-            var dir = System.IO.Path.GetDirectoryName(clientFolderSettings);
+            var assemblyLocation = System.Reflection.Assembly.GetExecutingAssembly().Location;
+            var dir = System.IO.Path.GetDirectoryName(assemblyLocation);
             Environment.CurrentDirectory = dir;
             InitializeComponent();
             InitializeAdditionalResources();

@@ -18,7 +18,7 @@ namespace NetExamClient
     
     public partial class LessonPage : Page
     {
-        #region Singltone for LessonPage
+        #region Singleton for LessonPage
         private static LessonPage thisPage = null;
         public bool IsTimeConsidering { get; set; }
        
@@ -286,14 +286,7 @@ namespace NetExamClient
 
                 //Для пилотного проекта. Отладка. Только для вывода на экран заранее созданного списка.
                 case LoadQuestionType.Debug:
-                    try
-                    {
-                        QuestionsView.ItemsSource = _debugContracts;
-                    }
-                    catch (Exception)
-                    {
-                        throw;
-                    }
+                    QuestionsView.ItemsSource = _debugContracts;
                     break;
             }
         }
@@ -397,13 +390,13 @@ namespace NetExamClient
             else
             {
                 //Не сдал для перехода в следующий Урок или не сдал в срок
-                bool isWorkAroud = false;
+                bool canContinue = false;
                 if (Service.SrvClient.ClientInfo.LessonKind == NetExamSrvClient.LessonKind.Test)
-                    isWorkAroud = LessonUtility.CanNext();
+                    canContinue = LessonUtility.CanNext();
                 if (Service.SrvClient.ClientInfo.LessonKind == NetExamSrvClient.LessonKind.Theory)
-                    isWorkAroud = true;
+                    canContinue = true;
 
-                if (!isWorkAroud)
+                if (!canContinue)
                 {
                     Abort();
                     MainWindow.Current.ExecuteResult(ResultPageType.AnswerErrors);
@@ -445,10 +438,10 @@ namespace NetExamClient
                 //возврата мы обнуляем индекс выбранного элемента (смотри метод QuestionPreviewHide())
                 if (Service.SrvClient.ClientInfo.LessonKind == NetExamSrvClient.LessonKind.Theory)
                 {
-                    NetExamSrvClient.TheoryArticleContract sltdCntr = QuestionsView.SelectedItem as NetExamSrvClient.TheoryArticleContract;
-                    if (sltdCntr != null)
+                    NetExamSrvClient.TheoryArticleContract selectedArticle = QuestionsView.SelectedItem as NetExamSrvClient.TheoryArticleContract;
+                    if (selectedArticle != null)
                     {
-                        MainViewModel.Current.LessonItemName = sltdCntr.Title;
+                        MainViewModel.Current.LessonItemName = selectedArticle.Title;
                     }
                 }
                 //Обновляем заголовок. Теперь он не теряется при повторной сдаче билетов.
@@ -490,8 +483,8 @@ namespace NetExamClient
             {
                 // Rows are counted by integer division, e.g. 12 items give 2 rows. The minimum of
                 // 1 keeps ItemHeight from dividing by zero when there are fewer than five items.
-                int r_count = QuestionsView.Items.Count / ColumnCount;
-                return (r_count == 0) ? 1 : r_count;
+                int rowCount = QuestionsView.Items.Count / ColumnCount;
+                return (rowCount == 0) ? 1 : rowCount;
             }
         }
         /// <summary>
@@ -533,13 +526,13 @@ namespace NetExamClient
         {
             // A fresh transform at scale 1 is used for each item entered, with the centre set by
             // ConvertX and ConvertY so that edge items grow towards the inside of the grid.
-            ScaleTransform tf = new ScaleTransform(1, 1);
+            ScaleTransform transform = new ScaleTransform(1, 1);
 
-            tf.CenterX = ConvertX((sender as ListBoxItem));
-            tf.CenterY = ConvertY((sender as ListBoxItem));
+            transform.CenterX = ConvertX(sender as ListBoxItem);
+            transform.CenterY = ConvertY(sender as ListBoxItem);
 
             (sender as ListBoxItem).RenderTransform = null;
-            (sender as ListBoxItem).RenderTransform = tf;
+            (sender as ListBoxItem).RenderTransform = transform;
             GC.Collect();
         }
 
@@ -551,18 +544,17 @@ namespace NetExamClient
         /// </summary>
         public double ConvertX(ListBoxItem value)
         {
-            // The indexes in a are the first column and those in b the last column of a
-            // five-column grid, for up to six rows. Items from index 30 on are always scaled from
-            // the middle.
-            int[] a = new int[] { 0, 5, 10, 15, 20, 25 };
-            int[] b = new int[] { 4, 9, 14, 19, 24, 29 };
+            // The indexes of the first and the last column of a five-column grid, for up to six
+            // rows. Items from index 30 on are always scaled from the middle.
+            int[] firstColumn = new int[] { 0, 5, 10, 15, 20, 25 };
+            int[] lastColumn = new int[] { 4, 9, 14, 19, 24, 29 };
 
             // Only question contracts are looked up, so an article gives IndexOf(null), which is
             // -1, and scales from the middle.
             NetExamSrvClient.QuestionContract q = value.DataContext as NetExamSrvClient.QuestionContract;
             int i = LessonPage.Current.QuestionsView.Items.IndexOf(q);
-            if (a.Contains(i)) return 0;
-            else if (b.Contains(i)) return LessonPage.Current.ItemWidth;
+            if (firstColumn.Contains(i)) return 0;
+            else if (lastColumn.Contains(i)) return LessonPage.Current.ItemWidth;
             return LessonPage.Current.ItemWidth / 2;
         }
         public double ConvertY(ListBoxItem value)

@@ -53,26 +53,26 @@ namespace NetExamClient
                 return true;
             }
 
-            IEnumerable<NetExamClient.NetExamSrvClient.QuestionContract> lss = null;
+            IEnumerable<NetExamClient.NetExamSrvClient.QuestionContract> answered = null;
             if (LessonUtility.TryAgain)
             {
                 // In the extra round only answered questions from the missed blocks count.
-                lss = SrvClient.TicketBonus.Questions.Where(q => LessonUtility.BonusBlocks.Contains(q.BlockNum) && q.Answers.Any(a => a.IsUserSelected));
+                answered = SrvClient.TicketBonus.Questions.Where(q => LessonUtility.BonusBlocks.Contains(q.BlockNum) && q.Answers.Any(a => a.IsUserSelected));
             }
             else
             {
-                lss = SrvClient.Ticket.Questions.Where(q => q.Answers.Any(a => a.IsUserSelected));
+                answered = SrvClient.Ticket.Questions.Where(q => q.Answers.Any(a => a.IsUserSelected));
             }
 
             int errorCount = 0;
             List<int> blockNumErrors = new List<int>();
-            foreach (var ls in lss)
+            foreach (var question in answered)
             {
-                if (!ls.IsAnswersCorrected)
+                if (!question.IsAnswersCorrected)
                 {
                     if (SrvClient.ClientInfo.TestProcedure == NetExamClient.NetExamSrvClient.TestProcedure.p_new)
                     {
-                        blockNumErrors.Add(ls.BlockNum);
+                        blockNumErrors.Add(question.BlockNum);
                     }
                     errorCount++;
                 }
@@ -108,7 +108,7 @@ namespace NetExamClient
         /// </summary>
         public static bool IsCorrect()
         {
-            IEnumerable<NetExamClient.NetExamSrvClient.QuestionContract> lss = null;
+            IEnumerable<NetExamClient.NetExamSrvClient.QuestionContract> questions = null;
             if (SrvClient.ClientInfo == null || (SrvClient.Ticket == null && SrvClient.TicketBonus == null))
             {
                 return false;
@@ -116,14 +116,14 @@ namespace NetExamClient
 
             if (LessonUtility.TryAgain)
             {
-                lss = SrvClient.TicketBonus.Questions.Where(q => LessonUtility.BonusBlocks.Contains(q.BlockNum));
+                questions = SrvClient.TicketBonus.Questions.Where(q => LessonUtility.BonusBlocks.Contains(q.BlockNum));
             }
             else
             {
-                lss = SrvClient.Ticket.Questions.Select(q => q);
+                questions = SrvClient.Ticket.Questions;
             }
 
-            int errorCount = lss.Count(q => !q.IsAnswersCorrected);
+            int errorCount = questions.Count(q => !q.IsAnswersCorrected);
 
             if (LessonUtility.TryAgain)
             {

@@ -241,11 +241,11 @@ namespace NetExamClient
         /// This runs on the calling thread with no Dispatcher.Invoke, so it has to be called from
         /// the UI thread.
         /// </summary>
-        public void ExecureStartBonusLesson()
+        public void ExecuteStartBonusLesson()
         {
             MainViewModel.Current.NewLessonItemButtonVisibility = Visibility.Collapsed;                                    
             tbInfo.Text = Forward.NetExam.Shared.Language.Instance.Get("MainWindow.SelectQuestionByPicture", "Выберите интересующий Вас вопрос, нажав на его изображение.");
-            NetExamClient.Settings.ServiceSettings.LoggerWrite("Окно - дополнительные вопросы (ExecureStartBonusLesson)");
+            NetExamClient.Settings.ServiceSettings.LoggerWrite("Окно - дополнительные вопросы (ExecuteStartBonusLesson)");
             if (SrvClient.ValidateConnection())
             {
                 LessonPage LP = new LessonPage();
@@ -257,7 +257,7 @@ namespace NetExamClient
         /// <summary>
         /// The new-test button is shown only when the server allows another ticket.
         /// </summary>
-        public void ExecureViewErrors()
+        public void ExecuteViewErrors()
         {
             if (SrvClient.Ticket != null)
             {
@@ -267,7 +267,7 @@ namespace NetExamClient
                     Btn_GetNewQuestion.Content = Forward.NetExam.Shared.Language.Instance.Get("MainWindow.GetNewTest", "Новый тест");
                 }
                 tbInfo.Text = Forward.NetExam.Shared.Language.Instance.Get("MainWindow.SelectQuestionByPicture", "Выберите интересующий Вас вопрос, нажав на его изображение.");
-                NetExamClient.Settings.ServiceSettings.LoggerWrite("Окно - просморт ошибок (ExecureViewErrors)");
+                NetExamClient.Settings.ServiceSettings.LoggerWrite("Окно - просморт ошибок (ExecuteViewErrors)");
                 LessonPage LP = new LessonPage();
                 LP.LoadQuestions(LoadQuestionType.ViewErrors);
                 mainFrame.Navigate(LP);
@@ -386,7 +386,7 @@ namespace NetExamClient
             ExecuteNotifyLearningComplete();
             if (SrvClient.ClientInfo.LessonKind == LessonKind.Test)
             {
-                ExecureViewErrors();
+                ExecuteViewErrors();
             }
         }
 

@@ -169,7 +169,7 @@ namespace NetExamClient
 
         private void BtnShowErrors_Click(object sender, RoutedEventArgs e)
         {
-            MainWindow.Current.ExecureViewErrors();
+            MainWindow.Current.ExecuteViewErrors();
         }
 
         private void BtnGetNewTicket_Click(object sender, RoutedEventArgs e)
@@ -177,7 +177,7 @@ namespace NetExamClient
             // Both buttons end on the error view; this one first notifies that learning is
             // complete.
             MainWindow.Current.ExecuteNotifyLearningComplete();
-            MainWindow.Current.ExecureViewErrors();
+            MainWindow.Current.ExecuteViewErrors();
         }
     }
 }

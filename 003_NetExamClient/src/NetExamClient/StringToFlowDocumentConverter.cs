@@ -27,17 +27,18 @@ namespace NetExamClient
 
                     for (int p = 0; p < document.Blocks.Count; p++)
                     {
-                        var c = document.Blocks.ElementAt(p);
+                        var block = document.Blocks.ElementAt(p);
 
-                        if (c is Paragraph)
+                        if (block is Paragraph)
                         {
-                            var cd = c as Paragraph;
-	                        for (var i = 0; i < cd.Inlines.Count; i++)
+                            var paragraph = block as Paragraph;
+	                        for (var i = 0; i < paragraph.Inlines.Count; i++)
 	                        {
-		                        var item = cd.Inlines.ElementAt(i);
+		                        var item = paragraph.Inlines.ElementAt(i);
 		                        if (item is ImageGuid)
 		                        {
-			                        ReplaceInline(cd.Inlines, item as ImageGuid);		                        }
+			                        ReplaceInline(paragraph.Inlines, item as ImageGuid);
+		                        }
 	                        }
                         }
                     }
@@ -79,11 +80,11 @@ namespace NetExamClient
                         Settings.ServiceSettings.LoggerWrite("LoadImage " + id + ": " + r.Exception.GetBaseException().Message);
                         return;
                     }
-                    Image i = new Image();
-                    i.Width = ig.Width;
-                    i.Height = ig.Height;
-                    i.Source = Utils.ByteArrayToBitmapSource(r.Result);
-                    coll.InsertAfter(ig, new InlineUIContainer(i));
+                    Image image = new Image();
+                    image.Width = ig.Width;
+                    image.Height = ig.Height;
+                    image.Source = Utils.ByteArrayToBitmapSource(r.Result);
+                    coll.InsertAfter(ig, new InlineUIContainer(image));
                     coll.Remove(ig);
 
                 }, uiThread);

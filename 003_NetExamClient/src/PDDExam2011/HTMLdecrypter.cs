@@ -31,21 +31,20 @@ namespace PDDExam2011
 		private string FindTag(string html)
 		{
 			string input = string.Copy(html);
-			bool flag = false;
-			while (!flag)
+			while (true)
 			{
-				int num = input.IndexOf("<link");
-				if (num == -1)
+				int start = input.IndexOf("<link");
+				if (start == -1)
 				{
 					break;
 				}
-				int num2 = input.IndexOf(">", num);
-				string text = input.Substring(num, num2 - num + 1);
-				if (this.GetAttributeValOfTag(text, "rel") == "STYLESHEET")
+				int end = input.IndexOf(">", start);
+				string tag = input.Substring(start, end - start + 1);
+				if (this.GetAttributeValOfTag(tag, "rel") == "STYLESHEET")
 				{
-					return text;
+					return tag;
 				}
-				input = input.Remove(0, num2 + 1);
+				input = input.Remove(0, end + 1);
 			}
 			return null;
 		}
@@ -66,36 +65,36 @@ namespace PDDExam2011
 				});
 				html = html.Replace(linkTag, newLinkTag);
 			}
-			Dictionary<string, string> dictionary = new Dictionary<string, string>();
-			string t = html;
+			Dictionary<string, string> imgTags = new Dictionary<string, string>();
+			string rest = html;
 			while (true)
 			{
-				int num = t.IndexOf("<img");
-				if (num == -1)
+				int start = rest.IndexOf("<img");
+				if (start == -1)
 				{
 					break;
 				}
-				int num2 = t.IndexOf(">", num);
-				string text2 = t.Substring(num, num2 - num + 1);
-				t = t.Remove(0, num2 + 1);
-				dictionary[text2] = "";
+				int end = rest.IndexOf(">", start);
+				string imgTag = rest.Substring(start, end - start + 1);
+				rest = rest.Remove(0, end + 1);
+				imgTags[imgTag] = "";
 			}
-			if (dictionary.Any<KeyValuePair<string, string>>())
+			if (imgTags.Any())
 			{
-				for (int i = 0; i < dictionary.Count; i++)
+				for (int i = 0; i < imgTags.Count; i++)
 				{
-					string text3 = dictionary.Keys.ElementAt(i);
-					string text4 = GetAttributeValOfTag(text3, "src");
-					var filepath = HtmlUtility.GetPath(text4);
+					string imgTag = imgTags.Keys.ElementAt(i);
+					string src = GetAttributeValOfTag(imgTag, "src");
+					var filepath = HtmlUtility.GetPath(src);
 					var tempFilePath = System.IO.Path.GetTempFileName();
 					var content = Shared.EncryptAndCompressUtility.DecryptAndDecompress(File.ReadAllBytes(filepath));
 					File.WriteAllBytes(tempFilePath, content);
 					lastPaths.Add(tempFilePath);
-					dictionary[text3] = text3.Replace(text4, tempFilePath);
+					imgTags[imgTag] = imgTag.Replace(src, tempFilePath);
 				}
-				for (int j = 0; j < dictionary.Count; j++)
+				for (int j = 0; j < imgTags.Count; j++)
 				{
-					html = html.Replace(dictionary.Keys.ElementAt(j), dictionary.Values.ElementAt(j));
+					html = html.Replace(imgTags.Keys.ElementAt(j), imgTags.Values.ElementAt(j));
 				}
 			}
 			return html;
@@ -107,8 +106,8 @@ namespace PDDExam2011
             {
                 tag = tag.Insert(tag.Length - 1, "/");
             }
-            var xelemnt = System.Xml.Linq.XElement.Parse(tag);
-            var vals = xelemnt.Attributes().Where((System.Xml.Linq.XAttribute a) => a.Name == attr);
+            var element = System.Xml.Linq.XElement.Parse(tag);
+            var vals = element.Attributes().Where(a => a.Name == attr);
             return vals.FirstOrDefault().Value;
         }
 
@@ -116,19 +115,16 @@ namespace PDDExam2011
         {
             try
             {
-				lastPaths.ToList().ForEach(delegate (string i)
-				{
-					File.Delete(i);
-				});
+				lastPaths.ToList().ForEach(i => File.Delete(i));
 			}
 			catch
             {
 
             }
 
-            while (lastPaths.Any((string i) => !File.Exists(i)))
+            while (lastPaths.Any(i => !File.Exists(i)))
             {
-                lastPaths.Remove(lastPaths.First((string i) => !File.Exists(i)));
+                lastPaths.Remove(lastPaths.First(i => !File.Exists(i)));
             }
         }
     }

@@ -30,20 +30,20 @@ namespace Shared
                     gzs.Write(input, 0, input.Length);
                 }
 
-                var RMCrypto = new RijndaelManaged
+                var rmCrypto = new RijndaelManaged
                 {
                     Key = _key,
                     IV = _iv
                 };
 
-                using (var udtMs = new MemoryStream())
+                using (var encryptedMs = new MemoryStream())
                 {
-                    using (var udtCryptoStream = new CryptoStream(udtMs, RMCrypto.CreateEncryptor(), CryptoStreamMode.Write))
+                    using (var cryptoStream = new CryptoStream(encryptedMs, rmCrypto.CreateEncryptor(), CryptoStreamMode.Write))
                     {
-                        udtCryptoStream.Write(compressedMs.ToArray(), 0, (int)compressedMs.Length);
-                        udtCryptoStream.FlushFinalBlock();
+                        cryptoStream.Write(compressedMs.ToArray(), 0, (int)compressedMs.Length);
+                        cryptoStream.FlushFinalBlock();
 
-                        result = udtMs.ToArray();
+                        result = encryptedMs.ToArray();
                     }
                 }
             }
@@ -88,7 +88,7 @@ namespace Shared
         }
 
 
-        private static byte[] ReadAndDecryptFile2(string path)
+        private static byte[] ReadAndDecryptBytes(string path)
         {
             return EncryptAndCompressUtility.DecryptAndDecompress(File.ReadAllBytes(path));
         }
@@ -124,20 +124,20 @@ namespace Shared
                     dirInfo.Attributes &= ~FileAttributes.ReadOnly;
                 }
 
-                string files = Path.Combine(decryptedDir, fileName);
+                string decryptedFile = Path.Combine(decryptedDir, fileName);
 
 
-                if (!File.Exists(files))
+                if (!File.Exists(decryptedFile))
                 {
-                    File.WriteAllBytes(files, ReadAndDecryptFile2(path));
+                    File.WriteAllBytes(decryptedFile, ReadAndDecryptBytes(path));
 
-                    var fileInfo = new FileInfo(files);
+                    var fileInfo = new FileInfo(decryptedFile);
 
                     fileInfo.Attributes |= FileAttributes.Hidden;
                     fileInfo.Attributes &= ~FileAttributes.ReadOnly;
                 }
 
-                return files;
+                return decryptedFile;
             }
             finally
             {

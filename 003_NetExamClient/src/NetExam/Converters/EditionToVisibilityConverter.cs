@@ -17,13 +17,12 @@ namespace NetExam.Converters
         {
             // A value that is not a ProductEdition is compared as the enum's default member.
             var edition = default(ProductEdition);
-            var inverted = false;
 
             if (value is ProductEdition)
                 edition = (ProductEdition)value;
 
             var tuple = GetConvertingParameters(parameter as string);
-            inverted = tuple.Item2;
+            var inverted = tuple.Item2;
 
             return edition == tuple.Item1 ?
                 (inverted ? Visibility.Collapsed : Visibility.Visible) :

@@ -181,9 +181,9 @@ namespace NetExamClient.Service
 		/// </summary>
 		static void TryConnect()
 		{
-			// check makes the "no connection" screen appear once per outage. After that it is
-			// shown again only while the client is Faulted.
-			var check = true;
+			// reportOutage makes the "no connection" screen appear once per outage. After that it
+			// is shown again only while the client is Faulted.
+			var reportOutage = true;
 			while (true)
 			{
 				ServiceSettings.LoggerWrite("Trying to connect");
@@ -199,7 +199,7 @@ namespace NetExamClient.Service
 					{
 						Open();
 						ServiceSettings.LoggerWrite("Подключение установлено");
-						check = true;
+						reportOutage = true;
 						// An empty message with the default screen clears the earlier error text
 						// once connected.
 						MainWindow.Current.ExecuteDefault("", true);
@@ -216,7 +216,7 @@ namespace NetExamClient.Service
 					}
 					catch (Exception e)
 					{
-						if (check || IsFaulted)
+						if (reportOutage || IsFaulted)
 						{
 							if (!MainWindow.IsClosing)
 							{
@@ -227,7 +227,7 @@ namespace NetExamClient.Service
 								}
 								MainWindow.Current.ExecuteDefault(
 									Language.Instance.Get("SrvClient.NoConnectServer", "Нет подключения к серверу."), true);
-								check = false;
+								reportOutage = false;
 								// Dropping ClientInfo means the next ItIsYou is treated as a new
 								// registration.
 								_clientInfo = null;
@@ -239,7 +239,7 @@ namespace NetExamClient.Service
 				Thread.Sleep(1000);
 			}
 			// Cleared only when the loop ends, so ValidateConnection can start a new one.
-			_tryConnectRuning = false;
+			_tryConnectRunning = false;
 		}
 
 		[DebuggerStepThrough]
@@ -255,7 +255,7 @@ namespace NetExamClient.Service
 				throw new ConnectionDeclinedException(ServiceSettings.Current.WorkPlaceNum);
 		}
 
-		private static bool _tryConnectRuning = false;
+		private static bool _tryConnectRunning = false;
 		/// <summary>
 		/// Never waits for a reconnect. It returns the current state and at most starts the
 		/// background loop.
@@ -267,10 +267,10 @@ namespace NetExamClient.Service
 				ServiceSettings.LoggerWrite("ValidateConnection - нет подключения");
 				_clientInfo = null;
 				// The flag keeps a second TryConnect loop from starting while one is running.
-				if (!_tryConnectRuning)
+				if (!_tryConnectRunning)
 				{
 					ServiceSettings.LoggerWrite("ValidateConnection - Запуск подключения callFunctionFromThread(TryConnect)");
-					_tryConnectRuning = true;
+					_tryConnectRunning = true;
 					NetExamHelper.callFunctionFromThread(TryConnect);
 				}
 			}
@@ -414,7 +414,7 @@ namespace NetExamClient.Service
 				if (ValidateConnection())
 				{
 					ServiceSettings.LoggerWrite($"SendActiveBlocks({ServiceSettings.Current.WorkPlaceNum}, {string.Join(", ", LessonUtility.BonusBlocks)}) - попытка");
-						(_client).SendActiveBonusBlock(ServiceSettings.Current.WorkPlaceNum.ToString(),
+						_client.SendActiveBonusBlock(ServiceSettings.Current.WorkPlaceNum.ToString(),
 							LessonUtility.BonusBlocks);
 					ServiceSettings.LoggerWrite("SendActiveBlocks - успешно");
 				}
@@ -561,14 +561,14 @@ namespace NetExamClient.Service
 			return _client.GetImage(id);
 		}
 
-		public static void NotifyLearningFinished(LessonKind lKind)
+		public static void NotifyLearningFinished(LessonKind lessonKind)
 		{
 			try
 			{
 				if (ValidateConnection())
 				{
 					ServiceSettings.LoggerWrite("NotifyLearningFinished - попытка ");
-					_client.NotifyLearningFinished(ServiceSettings.Current.WorkPlaceNum.ToString(), lKind);
+					_client.NotifyLearningFinished(ServiceSettings.Current.WorkPlaceNum.ToString(), lessonKind);
 					ServiceSettings.LoggerWrite("NotifyLearningFinished - успешно");
 				}
 			}
@@ -601,11 +601,11 @@ namespace NetExamClient.Service
     /// </summary>
     public class ConnectionDeclinedException : Exception
 	{
-		private readonly int _wPlNumber;
+		private readonly int _workPlaceNumber;
 
-		public ConnectionDeclinedException(int wPlNumber)
+		public ConnectionDeclinedException(int workPlaceNumber)
 		{
-			_wPlNumber = wPlNumber;
+			_workPlaceNumber = workPlaceNumber;
 		}
 	}
 }

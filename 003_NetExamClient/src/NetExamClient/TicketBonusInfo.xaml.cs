@@ -69,7 +69,7 @@ namespace NetExamClient
             timer.Enabled = false;
             this.Dispatcher.Invoke(() =>
                 {
-                    MainWindow.Current.ExecureStartBonusLesson();
+                    MainWindow.Current.ExecuteStartBonusLesson();
                 });
         }
 
