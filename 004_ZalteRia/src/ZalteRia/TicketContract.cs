@@ -97,9 +97,9 @@ namespace ZalteRia
         {
             // Questions are cloned one by one so that selections on the copy leave this ticket
             // unchanged. The copy shares PropertyChanged subscribers.
-            TicketContract cln = (TicketContract)this.MemberwiseClone();
-            cln.Questions = new ObservableCollection<QuestionContract>(Questions.Select(x => (QuestionContract)x.Clone()));
-            return cln;
+            TicketContract clone = (TicketContract)this.MemberwiseClone();
+            clone.Questions = new ObservableCollection<QuestionContract>(Questions.Select(x => (QuestionContract)x.Clone()));
+            return clone;
             
         }
 

@@ -11,11 +11,11 @@ namespace ZalteRia
 
         public object AfterReceiveRequest(ref Message request, IClientChannel channel, InstanceContext instanceContext)
         {
-            var reply = Guid.NewGuid();
+            var correlationId = Guid.NewGuid();
 
-            NLoggerWrapper.Log("request from {0}, SID: {2}, action: {1}", reply, request.Headers.Action, channel.SessionId);
+            NLoggerWrapper.Log("request from {0}, SID: {2}, action: {1}", correlationId, request.Headers.Action, channel.SessionId);
 
-            return reply;
+            return correlationId;
         }
 
         public void BeforeSendReply(ref Message reply, Object correlationState)

@@ -33,10 +33,10 @@ namespace ZalteRia
         /// </summary>
         public static bool ExistWindow(string Title)
         {
-            IntPtr hd = WinAPI.FindWindow(null, Title);
-            if (hd != IntPtr.Zero)
+            IntPtr handle = WinAPI.FindWindow(null, Title);
+            if (handle != IntPtr.Zero)
             {
-                WinAPI.SetForegroundWindow(hd);
+                WinAPI.SetForegroundWindow(handle);
                 return true;
             }
             return false;

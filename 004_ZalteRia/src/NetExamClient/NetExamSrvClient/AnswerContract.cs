@@ -56,8 +56,7 @@ namespace NetExamClient.NetExamSrvClient
         {
             // A shallow copy is enough because every field is a value or a string. The copy shares
             // PropertyChanged subscribers.
-            AnswerContract answerContract = (AnswerContract)MemberwiseClone();
-            return answerContract;
+            return MemberwiseClone();
         }
 
         #endregion

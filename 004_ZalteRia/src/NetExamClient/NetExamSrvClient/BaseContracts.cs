@@ -104,13 +104,13 @@ namespace NetExamClient.NetExamSrvClient
         /// </summary>
         public override string ToString()
         {
-            string r = string.Empty;
+            string result = string.Empty;
             foreach(PropertyInfo pi in this.GetType().GetProperties())
             {
-                r += string.Format("{0}={1};", pi.Name, (pi.GetValue(this, null) ?? string.Empty).ToString());
+                result += string.Format("{0}={1};", pi.Name, (pi.GetValue(this, null) ?? string.Empty).ToString());
               
             }
-            return r;
+            return result;
         }
 
         static string EraseIfNone(string value)
@@ -249,9 +249,9 @@ namespace NetExamClient.NetExamSrvClient
         {
             // Answers are cloned so that selections on the copy do not change the original. The
             // Image and BigImage arrays stay shared.
-            QuestionContract cln = (QuestionContract)this.MemberwiseClone();
-            cln.Answers = new ObservableCollection<AnswerContract>(Answers.Select(x => (AnswerContract)x.Clone()));
-            return cln;
+            QuestionContract clone = (QuestionContract)this.MemberwiseClone();
+            clone.Answers = new ObservableCollection<AnswerContract>(Answers.Select(x => (AnswerContract)x.Clone()));
+            return clone;
 
         }
 

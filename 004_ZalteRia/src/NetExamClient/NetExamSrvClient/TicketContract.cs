@@ -28,9 +28,8 @@ namespace NetExamClient.NetExamSrvClient {
             // First throw.
             QuestionContract question = this.Questions.First(a => a.ID == answers.First().QuestionID);
             foreach (AnswerContract answer in answers) {
-                AnswerContract current = answer;
                 // Only IsUserSelected is copied onto the matching option, found by Num.
-                question.Answers.First(a => a.Num == current.Num).IsUserSelected = current.IsUserSelected;
+                question.Answers.First(a => a.Num == answer.Num).IsUserSelected = answer.IsUserSelected;
             }
         }
         

@@ -126,7 +126,7 @@ namespace ZalteRia.WCF
             {
                 // Deselecting the other answers re-enters this handler with IsUserSelected false,
                 // so the check stops the recursion. This keeps at most one answer selected.
-                if (sender is AnswerContract answer ? answer.IsUserSelected : false)
+                if (sender is AnswerContract answer && answer.IsUserSelected)
                 {
                     Answers.Where(x => x != sender).ForEach(x => x.IsUserSelected = false);
                     ExecutePropertyChanged("IsAnswered");
