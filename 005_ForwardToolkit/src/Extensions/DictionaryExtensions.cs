@@ -19,7 +19,7 @@ namespace Forward.Toolkit.Extensions
         {
             // Builds a new dictionary with the source's key comparer; values are shared, not
             // deep-copied. Duplicate keys cannot arise because the source keys are already unique.
-            return dict.Select(t => t).ToDictionary(t => t.Key, t => t.Value, dict.Comparer);
+            return dict.ToDictionary(t => t.Key, t => t.Value, dict.Comparer);
         }
 
         /// <summary>根据指定的键获取其相应的值，如果键不存在，则返回提供的默认值。</summary>
@@ -35,10 +35,10 @@ namespace Forward.Toolkit.Extensions
             // with no matching key.
             return dict.Return(t =>
                                {
-                                   TValue oldValue;
-                                   if (t.TryGetValue(key, out oldValue))
+                                   TValue value;
+                                   if (t.TryGetValue(key, out value))
                                    {
-                                       return oldValue;
+                                       return value;
                                    }
 
                                    return defaultValue;
