@@ -18,10 +18,10 @@ namespace Forward.NetExam.Shared
 
     private class LanguageDescriptor
     {
-      public LanguageDescriptor(string name, string descriprion)
+      public LanguageDescriptor(string name, string description)
       {
         Name = name;
-        Description = descriprion;
+        Description = description;
       }
 
       public bool IsSelected { get; set; }
@@ -72,13 +72,13 @@ namespace Forward.NetExam.Shared
       {
         // Keys prefixed "category." come first, then keys prefixed "category:". A literal
         // backslash-n in the XML text is turned into a real newline.
-        return _dict.Keys.Where((string t) => t.StartsWith(category + ".")).
-          Concat(_dict.Keys.Where((string t) => t.StartsWith(category + ":"))).
-          Select((string t) => new KeyValuePair<string, string>(t, _dict[t].Replace(@"\n", "\n"))).ToList();
+        return _dict.Keys.Where(t => t.StartsWith(category + ".")).
+          Concat(_dict.Keys.Where(t => t.StartsWith(category + ":"))).
+          Select(t => new KeyValuePair<string, string>(t, _dict[t].Replace(@"\n", "\n"))).ToList();
       }
     }
 
-    private static readonly Lazy<Language> xml = new Lazy<Language>(() =>
+    private static readonly Lazy<Language> s_instance = new Lazy<Language>(() =>
     {
       var result = new Language();
       // Creating the instance also registers it as the localization provider, so the first access
@@ -144,8 +144,7 @@ namespace Forward.NetExam.Shared
         // The first entry for a name wins; later duplicates and blank names are ignored.
         if (!string.IsNullOrWhiteSpace(name) && !result.ContainsKey(name))
         {
-          string value = childNode.InnerText;
-          result[name] = value;
+          result[name] = childNode.InnerText;
         }
       }
       return result;
@@ -158,12 +157,12 @@ namespace Forward.NetExam.Shared
       {
         string langName = elem.InnerText;
         string langTitle = elem.Attributes["title"].Return(t => t.Value, langName);
-        LanguageDescriptor descr = new LanguageDescriptor(langName, langTitle)
+        LanguageDescriptor descriptor = new LanguageDescriptor(langName, langTitle)
         {
           IsSelected = elem.Attributes["select"].Return(t => t.Value == "1", false)
         };
         // A repeated language name in the list replaces the earlier descriptor.
-        _languages[langName] = descr;
+        _languages[langName] = descriptor;
       }
     }
 
@@ -181,7 +180,7 @@ namespace Forward.NetExam.Shared
 
     public static Language Instance
     {
-      get { return xml.Value; }
+      get { return s_instance.Value; }
     }
 
     /// <summary>
