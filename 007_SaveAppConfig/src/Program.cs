@@ -46,7 +46,7 @@ namespace SaveAppConfig
                         }
 
                         if (xDoc.DocumentElement?.ChildNodes != null)
-                            foreach (XmlNode node in xDoc.DocumentElement?.ChildNodes)
+                            foreach (XmlNode node in xDoc.DocumentElement.ChildNodes)
                             {
                                 if (node.Name == "appSettings")
                                 {
