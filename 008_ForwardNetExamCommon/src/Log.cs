@@ -29,12 +29,11 @@ namespace Forward.NetExam.Common
                 path = string.Format("${{basedir}}/Logs/{0}.log", name);
             }
 
-            // ArchiveAboveSize is 20 * 1024 * 1024 bytes, which is 20 MB.
             var fileTarget = new FileTarget
             {
                 FileName = path,
                 Layout = "${longdate} ${message}",
-                ArchiveAboveSize = 20971520,
+                ArchiveAboveSize = 20 * 1024 * 1024, // 20 MB
                 ArchiveEvery = FileArchivePeriod.Day,
                 ArchiveNumbering = ArchiveNumberingMode.Date,
                 AutoFlush = true,

@@ -26,12 +26,12 @@ namespace Forward.NetExam.Common.Converters {
             // The lesson control type in values[1] decides the fallback title: only Instructor
             // gets the "Тестирование по методикам/" prefix, while null or Inspector get the short
             // title.
-            string title1 = (values[1] != null  && (LessonControlType) values[1] == LessonControlType.Instructor) ? "Тестирование по методикам/Старая методика" : "Старая методика";
-            string title2 = (values[1] != null && (LessonControlType) values[1] == LessonControlType.Instructor) ? "Тестирование по методикам/Действующая методика" :  "Действующая методика";
+            string oldProcedureTitle = (values[1] != null  && (LessonControlType) values[1] == LessonControlType.Instructor) ? "Тестирование по методикам/Старая методика" : "Старая методика";
+            string currentProcedureTitle = (values[1] != null && (LessonControlType) values[1] == LessonControlType.Instructor) ? "Тестирование по методикам/Действующая методика" :  "Действующая методика";
             // Order matches the numeric values of ETestProcedures; titles 0 and 1 depend on the
             // lesson control type, the rest are fixed.
             string[] defaultTitles = {
-                title1, title2, "Опасные грузы",
+                oldProcedureTitle, currentProcedureTitle, "Опасные грузы",
                 "Тестирование по темам", "Мои тесты", 
                 "Внутренний зачёт/Старая методика", "Внутренний зачёт/Действующая методика"
             };
