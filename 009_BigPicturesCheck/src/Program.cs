@@ -65,16 +65,15 @@ namespace BigPicturesCheck
                             cmd.CommandText = "SELECT bigImage FROM Images WHERE name LIKE N'Img\\Off\\01\\01_02.jpg'";
                             if (isArchive)
                                 cmd.CommandText += " and isArchive = 0";
-                            using (SqlCeDataReader r = cmd.ExecuteReader())
+                            using (SqlCeDataReader reader = cmd.ExecuteReader())
                             {
-                                while (r.Read())
+                                while (reader.Read())
                                 {
-                                    byte[] img = (byte[])r.GetValue(0);
-                                    int len = img.Length;
+                                    byte[] img = (byte[])reader.GetValue(0);
                                     // Only an exact stored length of 380901 bytes counts as
                                     // full-size; any other length, including an empty array, is
                                     // reported as downscaled.
-                                    if (len == 380901)
+                                    if (img.Length == 380901)
                                         return (int)Image.Big;
                                     else
                                         return (int)Image.Small;
