@@ -46,7 +46,7 @@ namespace Forward.Toolkit.WPF.Converters
             {
                 Enum.TryParse<ListSortDirection>(sections[1], true, out sortDirection);
             }
-            return new SortDescription(sections[0], sortDirection);
+            return new SortDescription(propertyName, sortDirection);
         }
 
         /// <summary>

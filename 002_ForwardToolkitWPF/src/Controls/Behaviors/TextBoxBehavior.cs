@@ -343,9 +343,9 @@ namespace Forward.Toolkit.WPF.Controls.Behaviors
                 this._allowedKeys = keys;
             }
 
-            public int MinRepeatitionCount { get; private set; }
+            public int MinRepetitionCount { get; private set; }
 
-            public int MaxRepeatitionCount { get; private set; }
+            public int MaxRepetitionCount { get; private set; }
 
             public Key[] AllowedKeys
             {
@@ -382,7 +382,7 @@ namespace Forward.Toolkit.WPF.Controls.Behaviors
 
                 // While inside "[...]" the loop keeps collecting keys into one item. Outside
                 // brackets a single token ends the item.
-                var closureFound = false;
+                var insideGroup = false;
 
                 while (true)
                 {
@@ -430,17 +430,17 @@ namespace Forward.Toolkit.WPF.Controls.Behaviors
                             {
                                 // A '[' inside an open group throws FormatException, so groups
                                 // cannot nest.
-                                if (closureFound)
+                                if (insideGroup)
                                 {
                                     throw new FormatException();
                                 }
 
-                                closureFound = true;
+                                insideGroup = true;
                             }
                             break;
                         case ']':
                             {
-                                closureFound = false;
+                                insideGroup = false;
                             }
                             break;
 
@@ -467,17 +467,17 @@ namespace Forward.Toolkit.WPF.Controls.Behaviors
                     }
 
                     // Inside a group the next character belongs to the same item.
-                    if (!closureFound || !c.MoveNext())
+                    if (!insideGroup || !c.MoveNext())
                     {
                         break;
                     }
                 }
 
-                var mi = new MaskItem(keys.ToArray());
+                var item = new MaskItem(keys.ToArray());
                 // When a previous item exists, it is linked to this one through Next.
-                prev.Do(x => x.Next = mi);
-                ParseInputMask(c, mi);
-                return mi;
+                prev.Do(x => x.Next = item);
+                ParseInputMask(c, item);
+                return item;
             }
 
             /// <summary>
